@@ -122,9 +122,9 @@ public class DataManager
 			{
 				ParseDownloadedQuotesData(tmp_path);
 			}
-			// Reloads only when someone is listening or the quotes screen is open; otherwise the
-			// flag stays set and the next explicit fill picks up the new file.
-			if (OnQuotesReloaded != null || Interface.state == GameState.MMQUOTES)
+			// Reloads only when someone is listening or the multiplayer screen (waiting for quotes) is
+			// open; otherwise the flag stays set and the next explicit fill picks up the new file.
+			if (OnQuotesReloaded != null || Interface.state == Interface.ViewState.MultiplayerScreen)
 			{
 				FillQuotesWithJSON();
 			}

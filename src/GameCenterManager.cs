@@ -25,7 +25,7 @@ public class GameCenterManager : RealTimeMultiplayerListener
 
     private GameCenterManager()
     {
-        _handle = GCHandle.Alloc(this, GCHandleType.Pinned);    
+        _handle = GCHandle.Alloc(this, GCHandleType.Normal);    
     }
 
     //Singleton implementation

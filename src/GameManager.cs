@@ -28,13 +28,13 @@ public sealed class GameManager {
     private char swappingKey = '0';
 
     /// <summary>
-    /// Pins this instance for its whole lifetime; the handle is never freed, so the singleton never
-    /// moves in memory.
+    /// Holds this instance with a GC handle that is never freed, so the singleton lives for the
+    /// whole program.
     /// </summary>
     GameManager()
     {
         coinsearned = new List<CoinsAdd>();
-        _handle = GCHandle.Alloc(this, GCHandleType.Pinned);
+        _handle = GCHandle.Alloc(this, GCHandleType.Normal);
     }
 
     public static int currentPack = 0;
@@ -157,9 +157,9 @@ public sealed class GameManager {
 
     public void Resign()
     {
-        // Resigning reports LoseBySolve to the opponent and records it locally, which pays
-        // loseMultiplayerGold.
-        GameOver((int)MLPGameState.LoseBySolve);
+        // Resigning reports LoseByResigned to the opponent and records it locally; no gold is
+        // paid for it.
+        GameOver((int)MLPGameState.LoseByResigned);
         FlurryAgent.Instance.logEvent("Resign", new Dictionary<string, string>()
 		{
 			{"game time", this.timer().ToString()},
@@ -173,7 +173,7 @@ public sealed class GameManager {
     {
         Debug.Log("GameOver with state: " + gameOverState);
         GameCenterManager.Instance.SendMessageWithDictionary(new Dictionary<string, object>() {
-			{ "type", (int)PacketType.PacketGameOver },
+			{ "type", (int)PacketType.PacketGameFinished },
 			{ "game_state_code", gameOverState }
 		});
         GameCenterManager.Instance.LeaveMultiplayer();
@@ -404,7 +404,7 @@ public sealed class GameManager {
                 SoundManager.Instance.PlayDeselect();
                 gameState.DeselectGlyph(key);
             }
-            else if (gameState.keyState(key) == Glyph.GlyphState.NoState)
+            else if (gameState.keyState(key) == Glyph.GlyphState.Default)
             {
                 SoundManager.Instance.PlaySwap();
                 gameState.SwapGlyph(gameState.keySelected, key);
@@ -477,7 +477,7 @@ public sealed class GameManager {
             }
         }
         Glyph.GlyphState glyphState = gameState.keyState(keyToFix);
-        if (glyphState == Glyph.GlyphState.NoState || glyphState == Glyph.GlyphState.Selected)
+        if (glyphState == Glyph.GlyphState.Default || glyphState == Glyph.GlyphState.Selected)
         {
             SoundManager.Instance.PlayFix();
             gameState.FixGlyph(keyToFix);

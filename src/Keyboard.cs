@@ -77,7 +77,7 @@ public class Keyboard : Control
 		// beyond about 31.8 from every key hover nothing.
 		float radius = PixelScale*Mathf.Sqrt(m_buttonWidth*m_buttonWidth+m_buttonHeight*m_buttonHeight)/2;
 		foreach(char key in keys.Keys) {
-			float dist = (keys[key].position - newPos).magnitude;
+			float dist = (keys[key].get_position() - newPos).magnitude;
 			if (dist < minDist && dist < 1.5f * radius) {
 				minD = key;
 				minDist = dist;

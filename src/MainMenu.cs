@@ -12,7 +12,7 @@ public class MainMenu : ScreenPanel {
 	
 	protected override void Awake ()
 	{
-		_background = GetChild<SpriteBase>("Background");
+		_background = this.GetChild<SpriteBase>("Background");
 		WTQUtils.PrepareBackground(_background, "main");
 		
 		GameObject textTemplate = WTQUtils.CreateTemplate("Title");
@@ -58,7 +58,7 @@ public class MainMenu : ScreenPanel {
 		singlePlayerButton.OnButtonClick += OnButtonClick;
 		singlePlayerButton.transform.parent = transform; // add child
 		singlePlayerButton.alpha = 0;
-		singlePlayerButton.Layout();
+		singlePlayerButton.Layout(this);
 		return singlePlayerButton;
 	}
 	

@@ -20,8 +20,8 @@ public class Message : Button {
 	
 	void Start () {
 		Utils.ChangeStyleRecursively(transform, Styles.Instance.ColorByKey, Styles.Instance.FontSizeByKey);
-		// The handle is pinned and kept for the lifetime of this component.
-		_handle = GCHandle.Alloc (this, GCHandleType.Pinned); 
+		// The handle holds this component and is kept for its lifetime.
+		_handle = GCHandle.Alloc (this, GCHandleType.Normal); 
 		if (fbButton != null)
 			fbButton.OnButtonClick = ShareQuote;
 		OnButtonClick += delegate( Button who ) {

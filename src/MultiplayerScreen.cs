@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Evrerel.Interface;
-using Evrerel.Media;
 
 public class MultiplayerScreen : Control
 {

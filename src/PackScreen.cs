@@ -18,7 +18,7 @@ public class PackScreen : SelectScreen
 	public override void Awake ()
 	{
 		base.Awake ();
-		_background = GetChild<SpriteBase>("Background");
+		_background = this.GetChild<SpriteBase>("Background");
 		WTQUtils.PrepareBackground(_background, "main");
 	}
 }

@@ -34,7 +34,7 @@ public class Page : Control {
     if (Device.IsTablet) {
       // Tablets try 4/3 of the pixel scale; it is kept only when the grid still fits within 80% of
       // the screen width and 70% of its height, otherwise the current scale stays.
-      float newForcedScale = (PixelScale * 4 / 3).RoundPixelScale();
+      float newForcedScale = WTQUtils.RoundPixelScale(PixelScale * 4 / 3);
       if (itemSize.x * newForcedScale * countX > Screen.width * 0.8f
           || itemSize.y * newForcedScale * countY > Screen.height * 0.7f) {
         return;

@@ -15,7 +15,7 @@ public class PauseScreen : ScreenPanel {
     GameObject template = WTQUtils.CreateTemplate("MenuButton");
     this._resumeButton = (Instantiate(template) as GameObject).GetComponent<Button>();
     if ((bool)this._resumeButton) {
-      this._resumeButton.SetButtonTitle("RESUME");
+      WTQUtils.SetButtonTitle(this._resumeButton, "RESUME");
       this._resumeButton.gameObject.transform.parent = transform;
       this._resumeButton.OnButtonClick = delegate (Button who) {
         SoundManager.Instance.PlaySimpleButton();
@@ -26,7 +26,7 @@ public class PauseScreen : ScreenPanel {
 
     this._levelSelectButton = (Instantiate(template) as GameObject).GetComponent<Button>();
     if ((bool)this._levelSelectButton) {
-      this._levelSelectButton.SetButtonTitle("LEVELSELECT");
+      WTQUtils.SetButtonTitle(this._levelSelectButton, "LEVELSELECT");
       this._levelSelectButton.gameObject.transform.parent = transform;
       this._levelSelectButton.OnButtonClick = delegate (Button who) {
         SoundManager.Instance.PlaySimpleButton();
@@ -36,7 +36,7 @@ public class PauseScreen : ScreenPanel {
 
     this._mainMenuButton = (Instantiate(template) as GameObject).GetComponent<Button>();
     if ((bool)this._mainMenuButton) {
-      this._mainMenuButton.SetButtonTitle("MAINMENU");
+      WTQUtils.SetButtonTitle(this._mainMenuButton, "MAINMENU");
       this._mainMenuButton.gameObject.transform.parent = transform;
       this._mainMenuButton.OnButtonClick = delegate (Button who) {
         SoundManager.Instance.PlaySimpleButton();
@@ -57,10 +57,10 @@ public class PauseScreen : ScreenPanel {
   public override void OnLayout() {
     // Level select is centred vertically; the other two buttons sit one button height above and
     // below it, overlapping by 8.
-    this._levelSelectButton.BorderMax.y = (size.y - this._levelSelectButton.size.y) / 2;
+    this._levelSelectButton.BorderMax.y = (size.y - this._levelSelectButton.get_size(false).y) / 2;
 
-    this._resumeButton.BorderMax.y = this._levelSelectButton.BorderMax.y - this._resumeButton.size.y + 8;
-    this._mainMenuButton.BorderMax.y = this._levelSelectButton.BorderMax.y + this._mainMenuButton.size.y - 8;
+    this._resumeButton.BorderMax.y = this._levelSelectButton.BorderMax.y - this._resumeButton.get_size(false).y + 8;
+    this._mainMenuButton.BorderMax.y = this._levelSelectButton.BorderMax.y + this._mainMenuButton.get_size(false).y - 8;
   }
 
   protected override void UpdateAnimation(float value) {

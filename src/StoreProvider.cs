@@ -68,14 +68,14 @@ public class StoreProvider
 	}
 
 	/// <summary>
-	/// Success and Owned both mark the item as bought. Owned does not start an install, since the
+	/// Purchased and Owned both mark the item as bought. Owned does not start an install, since the
 	/// content is assumed to be present already. Any other result puts the entry back to Stored.
 	/// </summary>
 	void OnPurchaseItem(string id, Billing.PurchaseResult resultCode)
 	{
 		Debug.Log("StoreProvider.OnPurchaseItem " + id + " with result code: " + resultCode);
 
-		if (resultCode == Billing.PurchaseResult.Success || resultCode == Billing.PurchaseResult.Owned)
+		if (resultCode == Billing.PurchaseResult.Purchased || resultCode == Billing.PurchaseResult.Owned)
 		{
 			FlurryAgent.Instance.logEvent(string.Format("BuyComplete_{0}", id));
 

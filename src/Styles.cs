@@ -271,7 +271,7 @@ public class Styles
 		return 100;
 	}
 	
-	private Color? ColorFromList(object obj)
+	internal static Color? ColorFromList(object obj)
 	{
 		var list = obj as List<object>;
 		if(list == null)

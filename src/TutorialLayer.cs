@@ -1,10 +1,6 @@
 using UnityEngine;
-using Evrerel.Google.Analytics;
-using Evrerel.StringUtils;
 using Evrerel.Interface;
 using Evrerel.Network;
-using Evrerel.Store;
-using Evrerel.Audio;
 
 /// <summary>
 /// Drives the tutorial overlay for the current quote: shows its message, then bobs an arrow over
@@ -79,7 +75,7 @@ public class TutorialLayer : Control {
 			tutorial.NextCommand();
 		}
 
-		if (tutorial.state == CommandState.CommandMessage) {
+		if (tutorial.state == CommandState.CommandShow) {
 			if (tutorial.GetMessage().Length > 0) {
 				MainMessage.gameObject.SetActive(true);
 				MainMessage.MessageText.Text = tutorial.GetMessage();
@@ -105,9 +101,9 @@ public class TutorialLayer : Control {
 				}
 
 				float arrowHeight = vArrow.DesignSize.y;
-				float setHeight = pt.size.y;
+				float setHeight = pt.get_size(false).y;
 
-				Vector3 arrowSetTo = pt.position / pt.PixelScale;
+				Vector3 arrowSetTo = pt.get_position() / pt.PixelScale;
 				Debug.Log("Point: " + arrowSetTo);
 
 				vArrow.BorderMin.x = arrowSetTo.x - vArrow.DesignSize.x / 2f + Screen.width / (2f * PixelScale);

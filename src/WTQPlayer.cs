@@ -62,7 +62,7 @@ public class WTQPlayer
 
     private WTQPlayer()
     {
-        _handle = GCHandle.Alloc(this, GCHandleType.Pinned);
+        _handle = GCHandle.Alloc(this, GCHandleType.Normal);
         lastLogin = DateTime.Now;
         goldForDevice = new Dictionary<string, int>();
         MLPForDevice = new Dictionary<string, Vector3>();

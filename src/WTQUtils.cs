@@ -1,8 +1,6 @@
 using UnityEngine;
 using Evrerel;
 using Evrerel.Interface;
-using Evrerel.StringUtils;
-using Evrerel.Parser;
 using Evrerel.Network;
 using Facebook.MiniJSON;
 using System.Runtime.InteropServices;

@@ -29,14 +29,14 @@ namespace Evrerel
             // The prefix is added after the existence check. The prefixed path is the cache key.
             path = Utils.AddAssetBundlePrefix(path);
 
-            Loom.Dispatcher.Add(LoadFromBundle(path, name, complete));
+            Dispatcher.Add(LoadFromBundle(path, name, complete));
         }
 
         public static void UnloadBundle(AssetBundle bundle)
         {
             // The release is queued through the same dispatcher as the loads rather than done on
             // the spot.
-            Loom.Dispatcher.Add(() =>
+            Dispatcher.Add(() =>
             {
                 int rc = refCounting.DecrementRefCount(bundle);
                 // Unload(true) also destroys every asset already loaded from the bundle.

@@ -24,10 +24,10 @@ namespace Evrerel
                 return;
             }
 
-            if (sourceType == LODResourceSourceTypes.FILE)
+            if (sourceType == LODResourceSourceTypes.UnityResource)
             {
                 var asset = this.Asset;
-                // Only file-loaded assets are unloaded; the queued action captures the local copy.
+                // Only Resources-loaded assets are unloaded; the queued action captures the local copy.
                 Dispatcher.Add(() => UnityResourcesLoader.Unload(asset));
             }
 

@@ -93,7 +93,7 @@ namespace Evrerel
 						
 			Instance = this;
 						
-			pinned = GCHandle.Alloc (this, GCHandleType.Pinned);
+			pinned = GCHandle.Alloc (this, GCHandleType.Normal);
 
 			if( Application.platform == RuntimePlatform.IPhonePlayer )
 				_impl.RegisterOnDataLoadedCallback(pinned, "Evrerel.QLoader:OnDataLoadedStatic");

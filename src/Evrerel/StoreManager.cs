@@ -79,7 +79,7 @@ public class StoreManager
     {
         Debug.Log("StoreProvider.OnPurchaseItem " + id + " " + resultCode);
         if (id.EndsWith("_managed")) id = id.Substring(0, id.Length - "_managed".Length);
-        if (resultCode == Billing.PurchaseResult.OK || resultCode == Billing.PurchaseResult.Owned)
+        if (resultCode == Billing.PurchaseResult.Purchased || resultCode == Billing.PurchaseResult.Owned)
         {
             FlurryAgent.Instance.logEvent("BuyComplete_" + id);
             FlurryAgent.Instance.logEvent("BuyComplete", new Dictionary<string, string> {{"productID", id}});

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
-using Ionic.ZlibU;
+using System.IO.Compression;
 using ICSharpCode.SharpZipLib.Zip;
 
 namespace Evrerel

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using RectInfo = RectsManager.RectInfo;
 
 namespace Evrerel.Interface
 {

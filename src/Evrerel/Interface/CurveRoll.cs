@@ -94,7 +94,7 @@ namespace Evrerel.Interface {
 			foreach (int index in visibleItems.Keys) {
 				var ctrl = visibleItems[index];
 
-				float dist = (ctrl.position - relCenter).sqrMagnitude;
+				float dist = (ctrl.get_position() - relCenter).sqrMagnitude;
 				if (dist < minDist) {
 					minDist = dist;
 					res = index;

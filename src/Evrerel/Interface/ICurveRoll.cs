@@ -1,6 +1,4 @@
 using UnityEngine;
-using Evrerel.Core;
-using Evrerel.InternalDebug;
 using Evrerel.Interface;
 
 

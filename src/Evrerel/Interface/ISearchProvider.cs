@@ -1,7 +1,5 @@
 using UnityEngine;
-using Evrerel.Core;
 using Evrerel;
-using Evrerel.Encodings;
 
 namespace Evrerel.Interface {
 	//

@@ -87,8 +87,8 @@ namespace Evrerel.Interface
 			foreach (var header in visibleHeaders) {
 				if (header.Value == null)
 					continue;
-				float center = header.Value.position[Dimension];
-				float size = header.Value.GetSize(false)[Dimension];
+				float center = header.Value.get_position()[Dimension];
+				float size = header.Value.get_size(false)[Dimension];
 				if (center - size / 2 < click && center + size / 2 > click) {
 					OnHeaderClick(header.Key);
 					return;
@@ -97,8 +97,8 @@ namespace Evrerel.Interface
 			foreach (var item in visibleItems) {
 				if (item.Value == null)
 					continue;
-				float center = item.Value.position[Dimension];
-				float size = item.Value.GetSize(false)[Dimension];
+				float center = item.Value.get_position()[Dimension];
+				float size = item.Value.get_size(false)[Dimension];
 				if (center - size / 2 < click && center + size / 2 > click) {
 					OnItemClick(item.Key.Key, item.Key.Value);
 					return;

@@ -92,7 +92,7 @@ namespace Evrerel.Interface
 			if(textObject != null)
 				textObject.colorTag = styleTag;
 			
-			transform.ChangeStyleRecursively(Styles.Instance.ColorByKey, Styles.Instance.FontSizeByKey);
+			Utils.ChangeStyleRecursively(transform, Styles.Instance.ColorByKey, Styles.Instance.FontSizeByKey);
 		}
 
 		public float tabSize

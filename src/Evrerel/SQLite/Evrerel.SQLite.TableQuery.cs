@@ -62,17 +62,8 @@ namespace Evrerel.SQLite
     }
     public ITableQuery<TResult> Join<TInner, TKey, TResult>(ITableQuery<TInner> inner, Expression<Func<T, TKey>> outerKeySelector, Expression<Func<TInner, TKey>> innerKeySelector, Expression<Func<T, TInner, TResult>> resultSelector)
     {
-      // The library can join only its own query objects, so the inner query must be this wrapper
-      // type. Any other ITableQuery throws ArgumentException.
-      var other = inner as TableQuery<TInner>;
-      if (other != null)
-      {
-        return new TableQuery<TResult>(InternalObj.Join<TInner, TKey, TResult>(other.InternalObj, outerKeySelector, innerKeySelector, resultSelector));
-      }
-      else
-      {
-        throw new ArgumentException("Inner query must have the same type as this (" + GetType().FullName + "). ", "inner");
-      }
+      // sqlite-net 1.11 has no SQL join: both queries are read and joined in memory.
+      return new ListTableQuery<TResult>(Enumerable.Join(this, inner, outerKeySelector.Compile(), innerKeySelector.Compile(), resultSelector.Compile()));
     }
     public ITableQuery<T> OrderBy<U>(Expression<Func<T, U>> orderExpr)
     {
@@ -84,7 +75,7 @@ namespace Evrerel.SQLite
     }
     public ITableQuery<TResult> Select<TResult>(Expression<Func<T, TResult>> selector)
     {
-      return new TableQuery<TResult>(InternalObj.Select(selector));
+      return new ListTableQuery<TResult>(Enumerable.Select(this, selector.Compile()));
     }
     public ITableQuery<T> Skip(int n)
     {

@@ -1,5 +1,3 @@
-using Evrerel.Core;
-
 namespace Evrerel.Interface.Menu
 {
     // <summary>

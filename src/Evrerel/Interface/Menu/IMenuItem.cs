@@ -20,7 +20,7 @@ namespace Evrerel.Interface.Menu
 
         void Update(IMenuController controller);
 
-        Evrerel.Core.Control Control { get; }
+        Evrerel.Interface.Control Control { get; }
 
         float Space { get; }
 

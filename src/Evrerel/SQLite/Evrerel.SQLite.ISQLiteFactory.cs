@@ -1,0 +1,7 @@
+namespace Evrerel.SQLite
+{
+  public interface ISQLiteFactory
+  {
+    ISQLiteConnection CreateConnection(string databasePath, bool storeDateTimeAsTicks = false);
+  }
+}
