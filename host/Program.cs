@@ -82,7 +82,7 @@ public static class Scene
 		Add<Sprite>(ui, "Background");
 
 		ui.mainScreen = WithBackground(Add<MainMenu>(ui, "MainMenu"));
-		var info = Add<Button>(ui.mainScreen, "InfoButton", MAX, MIN, 60, 60);
+		var info = Add<Button>(ui.mainScreen, "InfoButton", MIN, MAX, 60, 60);
 		info.mouseControl = true;
 		info.BorderMin = info.BorderMax = new Vector2(10, 10);
 
@@ -94,9 +94,9 @@ public static class Scene
 		ui.gameScreen = WithBackground(Add<GameScreen>(ui, "GameScreen"));
 		Add<Keyboard>(ui.gameScreen, "Keyboard", BOTH, MIN).mouseControl = true;
 		Add<PuzzleString>(ui.gameScreen, "PuzzleString", BOTH, MAX).glyphs = new List<GameObject>();
-		Add<SpriteText>(ui.gameScreen, "LeadPanel", CENTER, MAX).BorderMax.y = 390;
-		var time = Add<TimePanel>(ui.gameScreen, "TimePanel", CENTER, MAX, 200, 40);
-		time.BorderMax.y = 420;
+		Add<SpriteText>(ui.gameScreen, "LeadPanel", CENTER, MAX).BorderMax.y = 290;
+		var time = Add<TimePanel>(ui.gameScreen, "TimePanel", CENTER, MAX, 100, 30);
+		time.BorderMax.y = 312;
 		time.timeText = Add<SpriteText>(time, "Time");
 		time.arrowSprite = Add<Sprite>(time, "Arrow", MIN, CENTER, 30, 30);
 
@@ -108,13 +108,13 @@ public static class Scene
 
 		var about = ui.aboutScreen = WithBackground(Add<AboutScreen>(ui, "AboutScreen"));
 		about.creditsText = Add<SpriteText>(about, "Credits", CENTER, MAX);
-		about.creditsText.BorderMax.y = 140;
+		about.creditsText.BorderMax.y = 120;
 		about.supportButton = Add<Button>(about, "SupportButton", CENTER, MAX, 200, 50);
-		about.supportButton.BorderMax.y = 400;
+		about.supportButton.BorderMax.y = 260;
 		about.supportButton.mouseControl = true;
 		about.supportText = Add<SpriteText>(about.supportButton, "Title");
 		about.ourappsText = Add<SpriteText>(about, "OurApps", CENTER, MIN);
-		about.ourappsText.BorderMin.y = 240;
+		about.ourappsText.BorderMin.y = 230;
 		Add<Control>(about, "AppLinks", BOTH, MIN, 0, 160).BorderMin.y = 60;
 
 		ui.tutorialLayer = Add<TutorialLayer>(ui, "TutorialLayer");
@@ -126,7 +126,7 @@ public static class Scene
 
 		var dialog = ui.dialog = Add<MessageWithButtons>(ui, "Dialog");
 		dialog.mouseControl = true;
-		var dialogBox = Add<Control>(dialog, "Box", CENTER, CENTER, 440, 260);
+		var dialogBox = Add<Control>(dialog, "Box", CENTER, CENTER, 340, 220);
 		dialog.MessageText = Add<SpriteText>(dialogBox, "Text");
 		dialog.okButton = DialogButton(dialogBox, "OkButton", MAX);
 		dialog.cancelButton = DialogButton(dialogBox, "CancelButton", MIN);
@@ -168,7 +168,7 @@ public static class Scene
 	static Alert NewAlert(Component parent, string name, bool cancel)
 	{
 		var alert = Add<Alert>(parent, name);
-		var box = Add<Control>(alert, "Box", CENTER, CENTER, 440, 260);
+		var box = Add<Control>(alert, "Box", CENTER, CENTER, 340, 220);
 		Add<SpriteText>(box, "AlertTitle", CENTER, MAX).BorderMax.y = 20;
 		Add<SpriteText>(box, "AlertText");
 		var ok = DialogButton(box, "ButtonOk", cancel ? MAX : CENTER);
@@ -184,7 +184,7 @@ public static class Scene
 
 	static Button DialogButton(Control box, string name, Control.anchor x)
 	{
-		var button = Add<Button>(box, name, x, MIN, 160, 50);
+		var button = Add<Button>(box, name, x, MIN, 140, 50);
 		button.mouseControl = true;
 		button.BorderMin = new Vector2(20, 20);
 		button.BorderMax = new Vector2(20, 0);

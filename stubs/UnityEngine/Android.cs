@@ -4,10 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+#pragma warning disable CS8981 // the engine's own lower-case name
 	public struct jvalue
 	{
 		public IntPtr l;
 	}
+#pragma warning restore CS8981
 
 	public class AndroidJavaObject : IDisposable
 	{

@@ -52,7 +52,11 @@ namespace UnityEngine
 				if (p.time > Time.time)
 					continue;
 				invokes.Remove(p);
-				if (!p.target.destroyed)
+				if (p.target.destroyed)
+					continue;
+				if (FindMethod(p.target.GetType(), p.method, 0) == null)
+					Debug.LogError("Trying to Invoke method: " + p.target.GetType().Name + "." + p.method + " couldn't be called.");
+				else
 					Call(p.target, p.method);
 			}
 			foreach (Coroutine c in coroutines.ToArray())

@@ -3,15 +3,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
 	public enum HideFlags
 	{
-		None = 0,
 		HideInHierarchy = 1,
 		HideInInspector = 2,
-		DontSave = 4,
 		NotEditable = 8
 	}
 
@@ -24,14 +23,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute
 	{
-		public readonly float min;
-		public readonly float max;
-
-		public RangeAttribute(float min, float max)
-		{
-			this.min = min;
-			this.max = max;
-		}
+		public RangeAttribute(float min, float max) { }
 	}
 
 	public class Object
@@ -142,7 +134,7 @@ namespace UnityEngine
 	static class Serialization
 	{
 		const int MaxDepth = 7;
-		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 
@@ -150,7 +142,7 @@ namespace UnityEngine
 
 		static bool IsCustomClass(Type t)
 		{
-			if ((t.Attributes & TypeAttributes.Serializable) == 0 || t.IsGenericType || t.IsAbstract || t.IsPrimitive || t.IsEnum
+			if (!t.IsDefined(typeof(SerializableAttribute), false) || t.IsGenericType || t.IsAbstract || t.IsPrimitive || t.IsEnum
 				|| typeof(Delegate).IsAssignableFrom(t) || typeof(Object).IsAssignableFrom(t))
 				return false;
 			return t.Namespace == null || !(t.Namespace == "System" || t.Namespace.StartsWith("System.") || t.Namespace == "UnityEngine");
@@ -170,22 +162,32 @@ namespace UnityEngine
 			return IsElement(t);
 		}
 
+		static readonly Dictionary<Type, FieldInfo[]> fields = new Dictionary<Type, FieldInfo[]>();
+
+		internal static FieldInfo[] SerializedFields(Type type)
+		{
+			FieldInfo[] f;
+			if (!fields.TryGetValue(type, out f))
+				fields[type] = f = new List<FieldInfo>(FindFields(type)).ToArray();
+			return f;
+		}
+
 		// Fields below Component: all fields of engine types, and public or [SerializeField] fields of script types.
-		internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+		static IEnumerable<FieldInfo> FindFields(Type type)
 		{
 			for (Type t = type; t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 			{
 				if (t == typeof(MonoBehaviour))
 					continue;
 				bool engine = t.Namespace == "UnityEngine";
-				foreach (FieldInfo f in t.GetFields(Fields))
+				foreach (FieldInfo f in t.GetFields(Declared))
 				{
 					if (engine)
 					{
 						yield return f;
 						continue;
 					}
-					if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0)
+					if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
 						continue;
 					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType))
 						yield return f;
@@ -218,11 +220,17 @@ namespace UnityEngine
 				return Activator.CreateInstance(t);
 			if (IsCustomClass(t) && !t.IsValueType && depth + 1 < MaxDepth)
 			{
-				object o = Activator.CreateInstance(t, true);
+				object o = New(t);
 				Normalize(o, depth + 1);
 				return o;
 			}
 			return null;
+		}
+
+		static object New(Type t)
+		{
+			return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
@@ -269,7 +277,7 @@ namespace UnityEngine
 			{
 				if (depth + 1 >= MaxDepth)
 					return null;
-				object c = t.IsValueType ? v : Activator.CreateInstance(t, true);
+				object c = t.IsValueType ? v : New(t);
 				CopyFields(v, c, map, depth + 1);
 				return c;
 			}

@@ -6,9 +6,7 @@ namespace UnityEngine
 	public enum CameraClearFlags
 	{
 		Skybox = 1,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
+		Depth = 3
 	}
 
 	// An orthographic camera in pixel units: screen = world - camera position + half the pixel size.

@@ -10,9 +10,39 @@ static class World
 {
 	public static readonly string Data = Path.Combine(Path.GetTempPath(), "wtq-tests-" + Guid.NewGuid().ToString("N"));
 
+	static Interface scene;
+
+	/// <summary>
+	/// The running program, built once by the start's own code (the game's screens are registered in statics, so a
+	/// process holds one scene).
+	/// </summary>
+	public static Interface Scene
+	{
+		get
+		{
+			if (scene == null)
+				scene = global::Scene.Build();
+			return scene;
+		}
+	}
+
+	/// <summary>
+	/// Runs the start's commands on the running program and returns what they printed.
+	/// </summary>
+	public static string Run(params string[] commands)
+	{
+		var output = new StringWriter();
+		_ = Scene;
+		foreach (string command in commands)
+			Commands.Run(command, output);
+		return output.ToString();
+	}
+
 	[ModuleInitializer]
 	internal static void Init()
 	{
 		Application.SetPersistentDataPath(Data);
+		// Downloads go to a closed port on this machine unless a test serves them.
+		WTQUtils.serverAddress = "http://127.0.0.1:9/";
 	}
 }
