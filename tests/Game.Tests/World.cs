@@ -38,6 +38,18 @@ static class World
 		return output.ToString();
 	}
 
+	/// <summary>
+	/// Back to the main menu with no message or dialog up, as a player would leave the program between two tests.
+	/// </summary>
+	public static void Home()
+	{
+		_ = Scene;
+		Interface.DeactivateMessages();
+		scene.dialog.SetActive(false);
+		Interface.PopToRootScreen();
+		Commands.Frames(1);
+	}
+
 	[ModuleInitializer]
 	internal static void Init()
 	{
