@@ -93,7 +93,12 @@ public static class Scene
 
 		ui.gameScreen = WithBackground(Add<GameScreen>(ui, "GameScreen"));
 		Add<Keyboard>(ui.gameScreen, "Keyboard", BOTH, MIN).mouseControl = true;
-		Add<PuzzleString>(ui.gameScreen, "PuzzleString", BOTH, MAX).glyphs = new List<GameObject>();
+		// Awake at once (an active object without parent), as the scene load wakes it before GameScreen hides
+		// itself: GameScreen's first UpdateStrings needs the cell sizes its Awake sets.
+		var puzzle = new GameObject("PuzzleString").AddComponent<PuzzleString>();
+		puzzle.Anchor = new Control.anchor[] { BOTH, MAX };
+		puzzle.glyphs = new List<GameObject>();
+		puzzle.transform.parent = ui.gameScreen.transform;
 		Add<SpriteText>(ui.gameScreen, "LeadPanel", CENTER, MAX).BorderMax.y = 290;
 		var time = Add<TimePanel>(ui.gameScreen, "TimePanel", CENTER, MAX, 100, 30);
 		time.BorderMax.y = 312;
@@ -242,6 +247,8 @@ public static class Commands
 			return true;
 		case "quit":
 			Engine.Broadcast("OnApplicationQuit");
+			// The engine writes PlayerPrefs on quit.
+			PlayerPrefs.Save();
 			return false;
 		}
 		output.WriteLine("unknown command: " + line);
@@ -308,7 +315,8 @@ public static class Commands
 	static void Show(Transform t, string indent, TextWriter output)
 	{
 		var text = t.GetComponent<SpriteText>();
-		output.WriteLine(indent + t.name + (text != null && !string.IsNullOrEmpty(text.Text) ? " \"" + text.Text.Replace("\n", "\\n") + "\"" : ""));
+		var glyph = t.GetComponent<SpriteGlyph>();
+		output.WriteLine(indent + t.name + (text != null && !string.IsNullOrEmpty(text.Text) ? " \"" + text.Text.Replace("\n", "\\n") + "\"" : "") + (glyph != null ? " '" + glyph.text + "'" : ""));
 		foreach (Transform child in t)
 			if (child.gameObject.activeSelf)
 				Show(child, indent + "  ", output);

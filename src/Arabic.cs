@@ -267,7 +267,7 @@ class Arabic
             return s;
         }
         System.Text.StringBuilder sb = new System.Text.StringBuilder(s);
-        Arabic.internalLinkText(ref sb);
+        sb.Length -= Arabic.internalLinkText(ref sb);
         return sb.ToString();
     }
 

@@ -280,6 +280,8 @@ public class Interface : Control {
 		// Cleared after the prefs load; only a later successful ProcessAuthentication sets it to
 		// true.
 		WTQPlayer.Instance.GCLoggedIn = false;
+		GooglePlayGames.PlayGamesPlatform.Activate();
+		Social.localUser.Authenticate(ProcessAuthentication);
 
 		Evrerel.Interface.ShareProvider.GetScreenshotCamerasImpl = delegate {
 			return new List<Camera> { screenshotCamera };

@@ -231,7 +231,7 @@ public class Keyboard : Control
 			layout.keyPosition(glyph, out xPos, out yPos);
 			// Each row is centred horizontally on its own width; rows are stacked bottom-up, so
 			// row 0 sits at the top.
-			x = (size.x - layout.rowWidth(yPos)*spaceX)/2+xPos*spaceX;
+			x = (get_size(true).x - layout.rowWidth(yPos)*spaceX)/2+xPos*spaceX;
 			y = (height-yPos-1)*spaceY;
 			keys[glyph].BorderMin = new Vector2(WholePixel(x), WholePixel(y));
 			keys[glyph].gameObject.GetComponent<Key>().row = yPos;

@@ -52,6 +52,7 @@ public class LevelIcon : Button {
 			timeSprite.Text = (time/60).ToString("D2")+":"+(time%60).ToString("D2");
 		}
 		// ID -1 marks a slot with no quote, which gets no click handler.
+		OnButtonClick = null;
 		if (ID != -1) {
 			OnButtonClick = delegate( Button who ) {
 				QuoteState curState = WTQPlayer.Instance.GetQuoteState(ID);

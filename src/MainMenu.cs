@@ -39,7 +39,7 @@ public class MainMenu : ScreenPanel {
 	{
 		// The multiplayer button is centred vertically; the other two sit one button height above
 		// and below, overlapping by 8 units.
-		_multiPlayerButton.BorderMax.y = (size.y - _multiPlayerButton.DesignSize.y) / 2;
+		_multiPlayerButton.BorderMax.y = (get_size(true).y - _multiPlayerButton.DesignSize.y) / 2;
 		_singlePlayerButton.BorderMax.y = _multiPlayerButton.BorderMax.y
 												- _singlePlayerButton.DesignSize.y + 8;
 		_achievementsButton.BorderMax.y = _multiPlayerButton.BorderMax.y

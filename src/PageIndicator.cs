@@ -54,7 +54,7 @@ public class PageIndicator : Control {
 
   public override void OnLayout() {
     // Centres the row of pageCount slots, each slot space wide.
-    float posX = WholePixel((size.x - m_pageCount * space) / 2);
+    float posX = WholePixel((get_size(true).x - m_pageCount * space) / 2);
     for (int i = 0; i < m_pageCount; i++) {
       if (i == m_curPage) {
         if (visiblePageIndicator != null) {

@@ -57,10 +57,10 @@ public class PauseScreen : ScreenPanel {
   public override void OnLayout() {
     // Level select is centred vertically; the other two buttons sit one button height above and
     // below it, overlapping by 8.
-    this._levelSelectButton.BorderMax.y = (size.y - this._levelSelectButton.get_size(false).y) / 2;
+    this._levelSelectButton.BorderMax.y = (get_size(true).y - this._levelSelectButton.get_size(true).y) / 2;
 
-    this._resumeButton.BorderMax.y = this._levelSelectButton.BorderMax.y - this._resumeButton.get_size(false).y + 8;
-    this._mainMenuButton.BorderMax.y = this._levelSelectButton.BorderMax.y + this._mainMenuButton.get_size(false).y - 8;
+    this._resumeButton.BorderMax.y = this._levelSelectButton.BorderMax.y - this._resumeButton.get_size(true).y + 8;
+    this._mainMenuButton.BorderMax.y = this._levelSelectButton.BorderMax.y + this._mainMenuButton.get_size(true).y - 8;
   }
 
   protected override void UpdateAnimation(float value) {

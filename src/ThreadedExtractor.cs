@@ -18,12 +18,13 @@ public class ThreadedExtractor
 	}
 	
 	bool _isDone;
+	bool _failed;
 	
 	public ThreadedExtractor(string srcPath, string dstPath, ExtractMode mode)
 	{
-		// _isDone is set only after a normal return, so an exception in Zip leaves the waiting
-		// coroutine polling forever and onFinish is never called.
+		// An exception in Zip is logged and ends the wait without onFinish.
 		Thread thread = new Thread(new ThreadStart(() => {
+			try {
 			if (mode == ExtractMode.FolderMode)
 			{
 				Zip.ExtractFiles(srcPath, dstPath);
@@ -32,6 +33,10 @@ public class ThreadedExtractor
 			{
 				Zip.UnzipFile(srcPath, dstPath);
 			}
+			} catch (System.Exception e) {
+				Debug.LogError("Extraction of " + srcPath + " failed: " + e.Message);
+				_failed = true;
+			}
 
 			_isDone = true;
 		}));
@@ -39,32 +44,23 @@ public class ThreadedExtractor
 		thread.Start();
 	}
 	
-	static MonoBehaviour _instance = null;
-
 	/// <summary>
-	/// A hidden host object is created on first use to run coroutines. onFinish runs on the main
-	/// thread.
+	/// The coroutine runs on the Dispatcher (EnsureDispatcher must have run), so any thread may call
+	/// this. onFinish runs on the main thread.
 	/// </summary>
 	public static void Extract(string srcPath, string dstPath, ExtractMode mode, System.Action onFinish)
 	{
-		if (_instance == null)
-		{
-			GameObject extractor = new GameObject();
-			_instance = extractor.AddComponent<MonoBehaviour>();
-			extractor.name = "Extractor";
-			extractor.hideFlags = HideFlags.HideInInspector;
-		}
-
-		_instance.StartCoroutine(ExtractCoroutine(srcPath, dstPath, mode, onFinish));
+		Dispatcher.Add(ExtractCoroutine(srcPath, dstPath, mode, onFinish));
 	}
 
 	public static IEnumerator ExtractCoroutine(string srcPath, string dstPath, ExtractMode mode, System.Action onFinish)
 	{
 		ThreadedExtractor extractAction = new ThreadedExtractor(srcPath, dstPath, mode);
 
-		yield return _instance.StartCoroutine ( extractAction.WaitForComplete ( ) );
+		yield return extractAction.WaitForComplete ( );
 
-		onFinish();
+		if (!extractAction._failed)
+			onFinish();
 	}
 
 	public IEnumerator WaitForComplete()

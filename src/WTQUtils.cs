@@ -112,7 +112,8 @@ public class WTQUtils {
 		}
 		DownloadFile.LoadWithCheck(new Uri(link), tmp_path, delegate(DownloadFile.DownloadStatus status) {
 			Debug.LogError("Backgrounds " + link + " downloaded to " + tmp_path + " with status " + status);
-			CopyAndExtactBackground(tmp_path, final_path);
+			if (status == DownloadFile.DownloadStatus.Success)
+				CopyAndExtactBackground(tmp_path, final_path);
 		}, false);
 	}
 

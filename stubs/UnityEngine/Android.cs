@@ -117,6 +117,8 @@ namespace UnityEngine
 				case "com.flurry.android.FlurryAgent": return new FlurryAgentJava();
 				case "com.renranix.common.GooglePlayBilling": return GooglePlayBillingJava.instance;
 				case "java.util.HashMap": return new HashMapJava();
+				case "com.renranix.solarwalk.TextureLoader": return TextureLoaderJava.instance;
+				case "com.evrerel.unityedittext.EditTextPlugin": return new EditTextPluginJava();
 				case "java.lang.String": return new StringJava((string)args[0]);
 				default: return null;
 			}

@@ -95,9 +95,10 @@ namespace UnityEngine
 		public static int processorCount { get { return Environment.ProcessorCount; } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
 
+		// One persistent folder is one device's install, so another folder is another device.
 		public static string deviceUniqueIdentifier
 		{
-			get { return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant(); }
+			get { return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName + "/" + Application.persistentDataPath))).ToLowerInvariant(); }
 		}
 
 		public static int graphicsDeviceID { get { return 0; } }

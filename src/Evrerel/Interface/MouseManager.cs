@@ -4,9 +4,9 @@ using Evrerel.Interface;
 
 /// <summary>
 /// Drives the registered controls from the pointer once a frame: a press goes to the topmost
-/// control under it (OnBegin); moving past its ClickLimit makes it a drag (OnMove, handed to the
-/// control that scrolls); a release is OnClick when it never moved, OnSlide after a drag of a
-/// scrollable control, then OnEnd.
+/// control under it, a scrollable one only where no other is hit (OnBegin); moving past its
+/// ClickLimit makes it a drag (OnMove, handed to the control that scrolls); a release is OnClick
+/// when it never moved, OnSlide after a drag of a scrollable control, then OnEnd.
 /// </summary>
 public class MouseManager
 {
@@ -91,7 +91,8 @@ public class MouseManager
 			if (!c.gameObject.activeInHierarchy || !c.HitTest(pos))
 				continue;
 			var path = DrawPath(c.transform);
-			if (current == null || DrawnAfter(path, currentPath))
+			if (current == null || (current.IsScrollable() && !c.IsScrollable())
+				|| (current.IsScrollable() == c.IsScrollable() && DrawnAfter(path, currentPath)))
 			{
 				current = c;
 				currentPath = path;

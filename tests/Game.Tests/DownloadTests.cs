@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Evrerel.Interface;
+using Evrerel.Network;
+using UnityEngine;
+using Xunit;
+
+public class DownloadTests
+{
+	[Fact]
+	public void DownloadFileFetchesOnlyANewerCopy()
+	{
+		using (var server = new Server())
+		{
+			string path = Path.Combine(World.Data, "download.txt");
+			server.Serve("f.txt", Encoding.UTF8.GetBytes("hello"));
+			Assert.Equal(DownloadFile.DownloadStatus.Success, Load(true, server.Address + "f.txt", path));
+			Assert.Equal("hello", File.ReadAllText(path));
+			Assert.Equal(DownloadFile.DownloadStatus.NotModified, Load(true, server.Address + "f.txt", path));
+			Assert.Equal(1, server.Sent);
+
+			Assert.Equal(DownloadFile.DownloadStatus.Failed, Load(false, server.Address + "missing.txt", path));
+			Assert.Equal("hello", File.ReadAllText(path));
+		}
+	}
+
+	[Fact]
+	public void NewQuotesReloadThePacksAndABrokenFileIsRefused()
+	{
+		World.Home();
+		string bundled = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "QuotesAndroid.json"));
+		string local = Path.Combine(World.Data, "QuotesAndroid.json");
+		var reloaded = new AutoResetEvent(false);
+		DataManager.QuotesReloadedEvent onReload = () => reloaded.Set();
+		DataManager.Instance.OnQuotesReloaded += onReload;
+		using (var server = new Server())
+			try
+			{
+				WTQUtils.serverAddress = server.Address;
+				Action<string> download = text => {
+					server.Serve(WTQUtils.QuotesFile, Encoding.UTF8.GetBytes(text));
+					DataManager.Instance.DownloadQuotesJSON();
+					Assert.True(reloaded.WaitOne(10000));
+				};
+				download(bundled.Replace("\"Proverbs\"", "\"Sayings\""));
+				Assert.Equal("Sayings", DataManager.Instance.GetPackTitle(2));
+
+				download("{\"Quotes\":[{\"id\":2,");
+				Assert.Equal("Sayings", DataManager.Instance.GetPackTitle(2));
+				Assert.Contains("\"Sayings\"", File.ReadAllText(local));
+
+				download(bundled);
+				Assert.Equal("Proverbs", DataManager.Instance.GetPackTitle(2));
+			}
+			finally
+			{
+				DataManager.Instance.OnQuotesReloaded -= onReload;
+				WTQUtils.serverAddress = "http://127.0.0.1:9/";
+			}
+	}
+
+	[Fact]
+	public void TheBackgroundZipIsExtractedAndShown()
+	{
+		World.Home();
+		var zip = new MemoryStream();
+		using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+			for (int i = 1; i <= 3; i++)
+				using (var entry = archive.CreateEntry("fon_(16_9)_0" + i + ".png").Open())
+					entry.Write(Png(10 * i, 20 * i));
+		var background = World.Scene.mainScreen.GetChild<SpriteBase>("Background");
+		using (var server = new Server())
+			try
+			{
+				server.Serve("WTQ/fon_(16_9).zip", zip.ToArray());
+				WTQUtils.serverAddress = server.Address;
+				WTQUtils.DownloadBackgrounds();
+				for (int i = 0; i < 500 && background.ScaledUVSize() != new Vector2(30, 60); i++)
+				{
+					Thread.Sleep(10);
+					Commands.Frames(0.1f);
+				}
+			}
+			finally
+			{
+				WTQUtils.serverAddress = "http://127.0.0.1:9/";
+			}
+		Assert.Equal(1, PlayerPrefs.GetInt("ExtractedBackgrounds", 0));
+		Assert.True(File.Exists(Path.Combine(World.Data, "fon_(16_9)_02.png")));
+		Assert.Equal(new Vector2(30, 60), background.ScaledUVSize());
+	}
+
+	// A PNG header of the given size, which is all the engine stand-in reads.
+	static byte[] Png(int width, int height)
+	{
+		var png = new List<byte> { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13 };
+		png.AddRange(Encoding.ASCII.GetBytes("IHDR"));
+		png.AddRange(new byte[] { 0, 0, (byte)(width >> 8), (byte)width, 0, 0, (byte)(height >> 8), (byte)height, 8, 6, 0, 0, 0 });
+		return png.ToArray();
+	}
+
+	static DownloadFile.DownloadStatus Load(bool withDate, string url, string path)
+	{
+		var done = new TaskCompletionSource<DownloadFile.DownloadStatus>();
+		if (withDate)
+			DownloadFile.LoadWithDate(new Uri(url), path, status => done.SetResult(status), false);
+		else
+			DownloadFile.LoadWithCheck(new Uri(url), path, status => done.SetResult(status), false);
+		Assert.True(done.Task.Wait(10000));
+		return done.Task.Result;
+	}
+
+	// Serves files on 127.0.0.1, each version stamped a minute after the one before, answering 304 to
+	// If-Modified-Since when the copy is not newer; Sent counts the bodies sent.
+	sealed class Server : IDisposable
+	{
+		readonly HttpListener listener = new HttpListener();
+		readonly Dictionary<string, KeyValuePair<DateTime, byte[]>> files = new Dictionary<string, KeyValuePair<DateTime, byte[]>>();
+		DateTime stamp = new DateTime(DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Utc);
+		public readonly string Address;
+		public int Sent;
+
+		public Server()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			Address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			listener.Prefixes.Add(Address);
+			listener.Start();
+			Task.Run(Answer);
+		}
+
+		public void Serve(string path, byte[] body)
+		{
+			lock (files)
+			{
+				stamp = stamp.AddMinutes(1);
+				files["/" + path] = new KeyValuePair<DateTime, byte[]>(stamp, body);
+			}
+		}
+
+		async Task Answer()
+		{
+			while (true)
+			{
+				HttpListenerContext context;
+				try { context = await listener.GetContextAsync(); }
+				catch (Exception) { return; }
+				KeyValuePair<DateTime, byte[]> file;
+				bool found;
+				lock (files)
+					found = files.TryGetValue(Uri.UnescapeDataString(context.Request.Url.AbsolutePath), out file);
+				string since = context.Request.Headers["If-Modified-Since"];
+				var response = context.Response;
+				if (!found)
+					response.StatusCode = 404;
+				else if (since != null && DateTime.Parse(since).ToUniversalTime() >= file.Key)
+					response.StatusCode = 304;
+				else
+				{
+					response.Headers.Add("Last-Modified", file.Key.ToString("R"));
+					response.ContentLength64 = file.Value.Length;
+					response.OutputStream.Write(file.Value);
+					Interlocked.Increment(ref Sent);
+				}
+				response.Close();
+			}
+		}
+
+		public void Dispose()
+		{
+			listener.Close();
+		}
+	}
+}

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+public class SolveTests
+{
+	/// <summary>
+	/// Opens the first unsolved level of pack 2 through the level screen; returns its quote id.
+	/// </summary>
+	internal static int OpenLevel()
+	{
+		var ids = DataManager.Instance.PackQuoteIDs(2);
+		int index = ids.FindIndex(id => WTQPlayer.Instance.GetQuoteState(id) != QuoteState.QuoteGuessed);
+		World.Run("tap Button_SINGLEPLAYER", "tap 1", "tap " + index);
+		Assert.Equal(ids[index], GameManager.Instance.curGameQuoteID);
+		return ids[index];
+	}
+
+	internal static string Real(int id)
+	{
+		var quote = DataManager.Instance.GetQuote(id);
+		return (quote.quote + quote.origin).ToUpper();
+	}
+
+	/// <summary>
+	/// The first misplaced letter: the key showing it and the key it should be.
+	/// </summary>
+	internal static (char shown, char real) Wrong(string real)
+	{
+		string shown = (GameManager.Instance.quoteString + GameManager.Instance.originString).ToUpper();
+		int k = Enumerable.Range(0, real.Length).First(j => char.IsLetter(real[j]) && shown[j] != real[j]);
+		return (shown[k], real[k]);
+	}
+
+	[Fact]
+	public void HalfDoneQuoteKeepsItsLettersLeadsAndTimeThroughSaveAndReopen()
+	{
+		World.Home();
+		int id = OpenLevel();
+		var game = GameManager.Instance;
+		string real = Real(id);
+		var (shown, letter) = Wrong(real);
+		World.Run("tap " + shown + "_key", "tap " + letter + "_key", "hold " + letter + "_key 2");
+		Assert.Equal(Glyph.GlyphState.Fixed, game.glyphState(letter));
+		// A fixed letter can be neither selected nor swapped.
+		string quote = game.quoteString;
+		int leads = game.leadCount;
+		World.Run("tap " + letter + "_key");
+		Assert.False(game.hasSelectedChar);
+		shown = Wrong(real).shown;
+		World.Run("tap " + shown + "_key", "tap " + letter + "_key", "tap " + shown + "_key");
+		Assert.Equal(quote, game.quoteString);
+		Assert.Equal(leads, game.leadCount);
+
+		World.Run("back", "tap Button_LEVELSELECT");
+		var saved = new PackQuotesData();
+		saved.LoadBytes(CloudManager.LoadByteArrayForKey("PQ_2"));
+		var state = saved.processValue[id];
+		Assert.Equal(quote, state.quoteString);
+		Assert.Equal(leads, state.leads);
+		Assert.Equal(Glyph.GlyphState.Fixed, state.keyState(letter));
+		Assert.True(state.time > 8);
+		Assert.Equal(state.time, WTQPlayer.Instance.GetQuoteTime(id));
+
+		OpenLevel();
+		Assert.Equal(quote, game.quoteString);
+		Assert.Equal(leads, game.leadCount);
+		Assert.True(game.gameState.time >= state.time);
+		World.Home();
+	}
+
+	[Fact]
+	public void SolvedQuotePaysThePricesFileRewardsAndIsStoredAsSolved()
+	{
+		World.Home();
+		var player = WTQPlayer.Instance;
+		int gold = player.gold;
+		bool firstToday = player.lastGameWon.DayOfYear != DateTime.Now.DayOfYear;
+		int id = OpenLevel();
+		var game = GameManager.Instance;
+		string real = Real(id);
+		// Past goldTime and within silverTime: the medium time reward.
+		World.Run("wait 100");
+		for (int i = 0; i < 30 && !game.QuoteSolved; i++) {
+			var (shown, letter) = Wrong(real);
+			World.Run("tap " + shown + "_key", "tap " + letter + "_key");
+		}
+		Assert.True(game.QuoteSolved);
+		Assert.InRange(game.timer(), DataManager.goldTime + 1, DataManager.silverTime);
+
+		var expected = new List<CoinsAdd>();
+		if (firstToday)
+			expected.Add(new CoinsAdd(DataManager.dailyGold, Localization.Localize("ADD_COINS_DAILY")));
+		if (player.PackSolved(2))
+			expected.Add(new CoinsAdd(DataManager.winPackGold, Localization.Localize("ADD_COINS_PACK")));
+		expected.Add(new CoinsAdd(DataManager.winGoldMed, Localization.Localize("ADD_COINS_SOLVED_MEDIUM")));
+		Assert.Equal(expected, game.coinsearned);
+		Assert.Equal(gold + expected.Sum(c => c.amount), player.gold);
+		Assert.Equal(expected.Count, World.Run("show").Split("AddCoinsString").Length - 1);
+		Assert.Equal(QuoteState.QuoteGuessed, player.GetQuoteState(id));
+		var saved = new PackQuotesData();
+		saved.LoadBytes(CloudManager.LoadByteArrayForKey("PQ_2"));
+		Assert.Equal(game.leadCount, saved.solvedValue[id].gs.leads);
+
+		World.Run("tap MessageWithCoins(Clone)");
+		Assert.Equal(Interface.ViewState.LevelMenu, Interface.state);
+		var icon = World.Scene.levelScreen.transform.Find("PageScroller/PageActive/" + DataManager.Instance.PackQuoteIDs(2).IndexOf(id));
+		Assert.True(icon.Find("Solved").gameObject.activeSelf);
+		Assert.Equal(game.leadCount.ToString(), icon.Find("Leads").GetComponent<Evrerel.Interface.SpriteText>().Text);
+		World.Home();
+	}
+}
