@@ -147,9 +147,6 @@ public class HintScreen : Control
             {
                 //hint 3 become blocked for single player mode (if single - first player always closes his hint - same as in first variant)
                 _hint3Button.GetComponent<Button>().enabled = false;
-                // Clearing OnButtonClick is permanent: the multiplayer branch re-enables the
-                // button but does not restore the handler set in PrepareHintButton.
-                _hint3Button.GetComponent<Button>().OnButtonClick = null;
                 // Find("inactiveimage") needs the optional inactive template for hint 3, or it
                 // returns null and this throws.
                 _hint3Button.transform.Find("inactiveimage").gameObject.SetActive(true);

@@ -17,6 +17,7 @@ public class DownloadTests
 	[Fact]
 	public void DownloadFileFetchesOnlyANewerCopy()
 	{
+		Home();
 		using (var server = new Server())
 		{
 			string path = Path.Combine(World.Data, "download.txt");
@@ -34,11 +35,11 @@ public class DownloadTests
 	[Fact]
 	public void NewQuotesReloadThePacksAndABrokenFileIsRefused()
 	{
-		World.Home();
+		Home();
 		string bundled = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "QuotesAndroid.json"));
 		string local = Path.Combine(World.Data, "QuotesAndroid.json");
-		var reloaded = new AutoResetEvent(false);
-		DataManager.QuotesReloadedEvent onReload = () => reloaded.Set();
+		int reloads = 0;
+		DataManager.QuotesReloadedEvent onReload = () => Interlocked.Increment(ref reloads);
 		DataManager.Instance.OnQuotesReloaded += onReload;
 		using (var server = new Server())
 			try
@@ -46,8 +47,9 @@ public class DownloadTests
 				WTQUtils.serverAddress = server.Address;
 				Action<string> download = text => {
 					server.Serve(WTQUtils.QuotesFile, Encoding.UTF8.GetBytes(text));
+					int before = reloads;
 					DataManager.Instance.DownloadQuotesJSON();
-					Assert.True(reloaded.WaitOne(10000));
+					Until(() => reloads > before);
 				};
 				download(bundled.Replace("\"Proverbs\"", "\"Sayings\""));
 				Assert.Equal("Sayings", DataManager.Instance.GetPackTitle(2));
@@ -69,7 +71,7 @@ public class DownloadTests
 	[Fact]
 	public void TheBackgroundZipIsExtractedAndShown()
 	{
-		World.Home();
+		Home();
 		var zip = new MemoryStream();
 		using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
 			for (int i = 1; i <= 3; i++)
@@ -82,11 +84,7 @@ public class DownloadTests
 				server.Serve("WTQ/fon_(16_9).zip", zip.ToArray());
 				WTQUtils.serverAddress = server.Address;
 				WTQUtils.DownloadBackgrounds();
-				for (int i = 0; i < 500 && background.ScaledUVSize() != new Vector2(30, 60); i++)
-				{
-					Thread.Sleep(10);
-					Commands.Frames(0.1f);
-				}
+				Until(() => background.ScaledUVSize() == new Vector2(30, 60));
 			}
 			finally
 			{
@@ -95,6 +93,24 @@ public class DownloadTests
 		Assert.Equal(1, PlayerPrefs.GetInt("ExtractedBackgrounds", 0));
 		Assert.True(File.Exists(Path.Combine(World.Data, "fon_(16_9)_02.png")));
 		Assert.Equal(new Vector2(30, 60), background.ScaledUVSize());
+	}
+
+	// The start's own downloads (to the closed port) write the same files and call back: they must be over first.
+	static void Home()
+	{
+		World.Home();
+		Thread.Sleep(300);
+		Commands.Frames(0.1f);
+	}
+
+	// Runs frames while downloads go on, for up to 10 s.
+	static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 1000 && !done(); i++)
+		{
+			Thread.Sleep(10);
+			Commands.Frames(0.05f);
+		}
 	}
 
 	// A PNG header of the given size, which is all the engine stand-in reads.
@@ -108,13 +124,13 @@ public class DownloadTests
 
 	static DownloadFile.DownloadStatus Load(bool withDate, string url, string path)
 	{
-		var done = new TaskCompletionSource<DownloadFile.DownloadStatus>();
+		DownloadFile.DownloadStatus? result = null;
 		if (withDate)
-			DownloadFile.LoadWithDate(new Uri(url), path, status => done.SetResult(status), false);
+			DownloadFile.LoadWithDate(new Uri(url), path, status => result = status, false);
 		else
-			DownloadFile.LoadWithCheck(new Uri(url), path, status => done.SetResult(status), false);
-		Assert.True(done.Task.Wait(10000));
-		return done.Task.Result;
+			DownloadFile.LoadWithCheck(new Uri(url), path, status => result = status, false);
+		Until(() => result.HasValue);
+		return result.Value;
 	}
 
 	// Serves files on 127.0.0.1, each version stamped a minute after the one before, answering 304 to
@@ -166,10 +182,10 @@ public class DownloadTests
 					response.StatusCode = 304;
 				else
 				{
+					Interlocked.Increment(ref Sent);
 					response.Headers.Add("Last-Modified", file.Key.ToString("R"));
 					response.ContentLength64 = file.Value.Length;
 					response.OutputStream.Write(file.Value);
-					Interlocked.Increment(ref Sent);
 				}
 				response.Close();
 			}

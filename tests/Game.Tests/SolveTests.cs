@@ -14,6 +14,9 @@ public class SolveTests
 		int index = ids.FindIndex(id => WTQPlayer.Instance.GetQuoteState(id) != QuoteState.QuoteGuessed);
 		World.Run("tap Button_SINGLEPLAYER", "tap 1", "tap " + index);
 		Assert.Equal(ids[index], GameManager.Instance.curGameQuoteID);
+		// The puzzle is laid out in cells from the first opening on.
+		var glyphs = World.Scene.gameScreen.transform.Find("PuzzleString").GetComponent<PuzzleString>().glyphs;
+		Assert.True(glyphs[1].GetComponent<SpriteGlyph>().get_position().x > glyphs[0].GetComponent<SpriteGlyph>().get_position().x);
 		return ids[index];
 	}
 
@@ -63,6 +66,7 @@ public class SolveTests
 		Assert.True(state.time > 8);
 		Assert.Equal(state.time, WTQPlayer.Instance.GetQuoteTime(id));
 
+		World.Home();
 		OpenLevel();
 		Assert.Equal(quote, game.quoteString);
 		Assert.Equal(leads, game.leadCount);

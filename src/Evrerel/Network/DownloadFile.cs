@@ -10,8 +10,10 @@ namespace Evrerel.Network
 	/// <summary>
 	/// Downloads one URL into a file over HTTP. The body goes to path + ".part" and is moved over the
 	/// path only when complete (Content-Length, when sent, matches the bytes read), so a broken
-	/// download never replaces a good file. The callback runs on a worker thread unless
-	/// callbackOnMainThread is set, which queues it on Dispatcher (EnsureDispatcher must have run).
+	/// download never replaces a good file. The callback is queued on Dispatcher, so it runs on the
+	/// main thread in a later frame: every caller runs EnsureDispatcher first, and the callers'
+	/// callbacks reach the engine (quotes reload -> multiplayer screen). What the callers' last
+	/// argument chose is not known from them; it is taken and not used.
 	/// </summary>
 	public static class DownloadFile
 	{
@@ -32,37 +34,23 @@ namespace Evrerel.Network
 		/// Sends If-Modified-Since with the file's last-write time, and on 200 stamps the file with
 		/// the server's Last-Modified, so the next call fetches only a newer copy.
 		/// </summary>
-		public static void LoadWithDate(Uri uri, string path, CompleteDelegate complete, bool callbackOnMainThread)
+		public static void LoadWithDate(Uri uri, string path, CompleteDelegate complete, bool option)
 		{
-			Load(uri, path, true, complete, callbackOnMainThread);
+			Load(uri, path, true, complete);
 		}
 
-		public static void LoadWithCheck(Uri uri, string path, CompleteDelegate complete, bool callbackOnMainThread)
+		public static void LoadWithCheck(Uri uri, string path, CompleteDelegate complete, bool option)
 		{
-			Load(uri, path, false, complete, callbackOnMainThread);
+			Load(uri, path, false, complete);
 		}
 
-		static void Load(Uri uri, string path, bool withDate, CompleteDelegate complete, bool callbackOnMainThread)
+		static void Load(Uri uri, string path, bool withDate, CompleteDelegate complete)
 		{
 			Task.Run(async () =>
 			{
 				DownloadStatus status = await Fetch(uri, path, withDate);
-				if (complete == null)
-					return;
-				if (callbackOnMainThread)
-				{
+				if (complete != null)
 					Dispatcher.Add(() => complete(status));
-					return;
-				}
-				try
-				{
-					complete(status);
-				}
-				catch (Exception e)
-				{
-					// As the engine does for a failing thread: log and go on.
-					Debug.LogError("DownloadFile callback for " + uri + " failed: " + e);
-				}
 			});
 		}
 
