@@ -32,7 +32,7 @@ public static class Program
 }
 
 /// <summary>
-/// The scene's objects with the fields the scene sets (JOBS.md 2.1, 2.2). Everything is built inactive, so that
+/// The scene's objects with the fields the scene sets. Everything is built inactive, so that
 /// Awake runs once the fields are in place, as when the engine loads a scene.
 /// </summary>
 public static class Scene
@@ -208,6 +208,7 @@ public static class Scene
 public static class Commands
 {
 	const float Step = 1f / 30f;
+	static bool paused;
 
 	public static bool Run(string line, TextWriter output)
 	{
@@ -215,6 +216,11 @@ public static class Commands
 		if (a.Length == 0)
 			return true;
 		float x, y;
+		// A paused application gets no frames and no input until it resumes.
+		if (paused && a[0] != "resume" && a[0] != "show" && a[0] != "quit") {
+			output.WriteLine("paused");
+			return true;
+		}
 		switch (a[0]) {
 		case "tap":
 			if (a.Length == 3 && Number(a[1], out x) && Number(a[2], out y))
@@ -239,8 +245,10 @@ public static class Commands
 			return true;
 		case "pause":
 		case "resume":
-			Engine.Broadcast("OnApplicationPause", a[0] == "pause");
-			Frames(1);
+			paused = a[0] == "pause";
+			Engine.Broadcast("OnApplicationPause", paused);
+			if (!paused)
+				Frames(1);
 			return true;
 		case "show":
 			Show(Scene.Root.transform, "", output);

@@ -18,13 +18,12 @@ public class ThreadedExtractor
 	}
 	
 	bool _isDone;
-	bool _failed;
 	
 	public ThreadedExtractor(string srcPath, string dstPath, ExtractMode mode)
 	{
-		// An exception in Zip is logged and ends the wait without onFinish.
+		// _isDone is set only after a normal return, so an exception in Zip leaves the waiting
+		// coroutine polling forever and onFinish is never called.
 		Thread thread = new Thread(new ThreadStart(() => {
-			try {
 			if (mode == ExtractMode.FolderMode)
 			{
 				Zip.ExtractFiles(srcPath, dstPath);
@@ -33,10 +32,6 @@ public class ThreadedExtractor
 			{
 				Zip.UnzipFile(srcPath, dstPath);
 			}
-			} catch (System.Exception e) {
-				Debug.LogError("Extraction of " + srcPath + " failed: " + e.Message);
-				_failed = true;
-			}
 
 			_isDone = true;
 		}));
@@ -44,23 +39,32 @@ public class ThreadedExtractor
 		thread.Start();
 	}
 	
+	static MonoBehaviour _instance = null;
+
 	/// <summary>
-	/// The coroutine runs on the Dispatcher (EnsureDispatcher must have run), so any thread may call
-	/// this. onFinish runs on the main thread.
+	/// A hidden host object is created on first use to run coroutines. onFinish runs on the main
+	/// thread.
 	/// </summary>
 	public static void Extract(string srcPath, string dstPath, ExtractMode mode, System.Action onFinish)
 	{
-		Dispatcher.Add(ExtractCoroutine(srcPath, dstPath, mode, onFinish));
+		if (_instance == null)
+		{
+			GameObject extractor = new GameObject();
+			_instance = extractor.AddComponent<Dispatcher>();
+			extractor.name = "Extractor";
+			extractor.hideFlags = HideFlags.HideInInspector;
+		}
+
+		_instance.StartCoroutine(ExtractCoroutine(srcPath, dstPath, mode, onFinish));
 	}
 
 	public static IEnumerator ExtractCoroutine(string srcPath, string dstPath, ExtractMode mode, System.Action onFinish)
 	{
 		ThreadedExtractor extractAction = new ThreadedExtractor(srcPath, dstPath, mode);
 
-		yield return extractAction.WaitForComplete ( );
+		yield return _instance.StartCoroutine ( extractAction.WaitForComplete ( ) );
 
-		if (!extractAction._failed)
-			onFinish();
+		onFinish();
 	}
 
 	public IEnumerator WaitForComplete()
