@@ -14,10 +14,10 @@ public class CloudTests
 		Assert.Equal(Social.localUser.id, PlayerPrefs.GetString("GCID"));
 
 		// This device solves a quote and earns coins; each save also goes to the saved games.
-		const int quote = 5002;
+		const int quote = 1008;
 		player.GetGameState(quote);
 		player.MarkLevelAsSolved(quote);
-		CloudManager.SaveQuotesForPack(5);
+		CloudManager.SaveQuotesForPack(1);
 		player.AddGold(3);
 		int gold = player.gold;
 
