@@ -9,8 +9,7 @@ public class PauseTests
 	{
 		World.Home();
 		var ids = DataManager.Instance.PackQuoteIDs(2);
-		int index = ids.FindIndex(id => WTQPlayer.Instance.GetQuoteState(id) != QuoteState.QuoteGuessed);
-		World.Run("tap Button_SINGLEPLAYER", "tap 1", "tap " + index);
+		int index = ids.IndexOf(SolveTests.OpenLevel());
 		var game = GameManager.Instance;
 		var keys = game.quoteString.ToUpper().Where(c => char.IsLetter(c) && game.glyphState(c) == Glyph.GlyphState.Default).Distinct();
 		World.Run("tap " + keys.First() + "_key", "tap " + keys.Last() + "_key", "tap Button_PAUSE");

@@ -24,9 +24,7 @@ public class ShareTests
 	public void SharingAfterASolveWritesTheScreenshotAndSharesTheQuote()
 	{
 		World.Home();
-		var ids = DataManager.Instance.PackQuoteIDs(2);
-		int index = ids.FindIndex(id => WTQPlayer.Instance.GetQuoteState(id) != QuoteState.QuoteGuessed);
-		World.Run("tap Button_SINGLEPLAYER", "tap 1", "tap " + index);
+		int id = SolveTests.OpenLevel();
 		var game = GameManager.Instance;
 		game.gameState.MakeAllCorrectSubstitutes();
 		game.CheckSolved();
@@ -34,7 +32,7 @@ public class ShareTests
 		File.Delete(screenshot);
 
 		string log = Logged("wait 1", "tap ShareButton");
-		var quote = DataManager.Instance.GetQuote(ids[index]);
+		var quote = DataManager.Instance.GetQuote(id);
 		Assert.Equal(quote.quote, World.Scene.sharingObject.Quote.Text);
 		Assert.Equal(quote.origin + "\nProverbs", World.Scene.sharingObject.Origin.Text);
 		Assert.True(File.Exists(screenshot));
