@@ -2,7 +2,8 @@
 //   tap NAME | tap X Y | hold NAME SECONDS | drag X1 Y1 X2 Y2 | back | wait SECONDS | pause | resume | show | quit
 // NAME is an active object's name as `show` prints it; X Y are screen pixels, origin bottom-left, on a 720x1280 screen.
 // Each command then runs 1 s of frames (30 a second); end of input is quit. Run from the repository folder.
-// WTQ_DATA sets the persistent data folder; WTQ_SERVER replaces WTQUtils.serverAddress (e.g. http://localhost:8000/).
+// WTQ_DATA sets the persistent data folder; WTQ_SERVER replaces WTQUtils.serverAddress (e.g. http://localhost:8000/);
+// WTQ_NOTIFICATIONS replaces Interface.notificationsAddress, the alerts address (e.g. http://localhost:8000/app-notifications).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,6 +22,9 @@ public static class Program
 		string server = Environment.GetEnvironmentVariable("WTQ_SERVER");
 		if (!string.IsNullOrEmpty(server))
 			WTQUtils.serverAddress = server;
+		string notifications = Environment.GetEnvironmentVariable("WTQ_NOTIFICATIONS");
+		if (!string.IsNullOrEmpty(notifications))
+			Interface.notificationsAddress = notifications;
 		Scene.Build();
 		string line;
 		while ((line = Console.ReadLine()) != null)

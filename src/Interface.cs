@@ -51,6 +51,7 @@ public class Interface : Control {
 	private Message _mainMessage;
 	private MessageCoins _coinsMessage;
 	public static ViewState prevState;
+	public static string notificationsAddress = "http://notifications.example/app-notifications";
 	private BannerView bannerView;
 
 
@@ -151,7 +152,7 @@ public class Interface : Control {
 
 		// Built before anything else because UpdateBackground, reached from the first PushScreen
 		// in Start, uses it.
-		notificationCenter = new ServerNotificationCenter (ApplicationIdentifier, "http://notifications.example/app-notifications");
+		notificationCenter = new ServerNotificationCenter (ApplicationIdentifier, notificationsAddress);
 		WTQUtils.DownloadBackgrounds();
 
 		DataManager.Instance.UpdateData();

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -11,6 +13,9 @@ static class World
 	public static readonly string Data = Path.Combine(Path.GetTempPath(), "wtq-tests-" + Guid.NewGuid().ToString("N"));
 
 	static Interface scene;
+
+	/// <summary>What the alerts server on this machine answers, and the path and query of the last request it had.</summary>
+	public static string Alerts = "[]", AlertsAsked;
 
 	/// <summary>
 	/// The running program, built once by the start's own code (the game's screens are registered in statics, so a
@@ -56,5 +61,22 @@ static class World
 		Application.SetPersistentDataPath(Data);
 		// Downloads go to a closed port on this machine unless a test serves them.
 		WTQUtils.serverAddress = "http://127.0.0.1:9/";
+		// The scene's alerts come from a server on this machine.
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+		probe.Stop();
+		var server = new HttpListener();
+		server.Prefixes.Add(address);
+		server.Start();
+		Interface.notificationsAddress = address + "app-notifications";
+		System.Threading.Tasks.Task.Run(async () => {
+			while (true) {
+				var context = await server.GetContextAsync();
+				AlertsAsked = context.Request.Url.PathAndQuery;
+				context.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes(Alerts));
+				context.Response.Close();
+			}
+		});
 	}
 }
