@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using Evrerel.Service;
 using Xunit;
@@ -12,12 +13,12 @@ public class AlertTests
 	{
 		World.Home();
 		// The scene's center asked the address the start set, once, at the start.
-		for (int i = 0; i < 100 && World.AlertsAsked == null; i++)
+		for (int i = 0; i < 100 && World.Alerts.Asked == null; i++)
 			Thread.Sleep(50);
-		Assert.Equal("/app-notifications?app=WTQ-google", World.AlertsAsked);
+		Assert.Equal("/app-notifications?app=WTQ-google", World.Alerts.Asked);
 		// It fetched an empty list then; one built the same way fetches this list and stands in for it.
-		World.Alerts = "[{\"id\":\"alert-test\",\"trigger\":\"AboutScreen\",\"title\":\"News\",\"text\":\"A new pack\","
-			+ "\"ok\":\"Open\",\"cancel\":\"Later\",\"url\":\"http://127.0.0.1:9/news\"}]";
+		World.Alerts.Serve("app-notifications", Encoding.UTF8.GetBytes("[{\"id\":\"alert-test\",\"trigger\":\"AboutScreen\",\"title\":\"News\",\"text\":\"A new pack\","
+			+ "\"ok\":\"Open\",\"cancel\":\"Later\",\"url\":\"http://127.0.0.1:9/news\"}]"));
 		var field = typeof(Interface).GetField("notificationCenter", BindingFlags.NonPublic | BindingFlags.Instance);
 		object launched = field.GetValue(World.Scene);
 		string cache = Path.Combine(World.Data, "notifications.json");
@@ -46,7 +47,6 @@ public class AlertTests
 		} finally {
 			Console.SetError(stderr);
 			field.SetValue(World.Scene, launched);
-			World.Alerts = "[]";
 			World.Home();
 		}
 	}

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -14,8 +12,8 @@ static class World
 
 	static Interface scene;
 
-	/// <summary>What the alerts server on this machine answers, and the path and query of the last request it had.</summary>
-	public static string Alerts = "[]", AlertsAsked;
+	/// <summary>The alerts server on this machine that the scene's notification center asks.</summary>
+	public static readonly Server Alerts = new Server();
 
 	/// <summary>
 	/// The running program, built once by the start's own code (the game's screens are registered in statics, so a
@@ -62,21 +60,7 @@ static class World
 		// Downloads go to a closed port on this machine unless a test serves them.
 		WTQUtils.serverAddress = "http://127.0.0.1:9/";
 		// The scene's alerts come from a server on this machine.
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-		probe.Stop();
-		var server = new HttpListener();
-		server.Prefixes.Add(address);
-		server.Start();
-		Interface.notificationsAddress = address + "app-notifications";
-		System.Threading.Tasks.Task.Run(async () => {
-			while (true) {
-				var context = await server.GetContextAsync();
-				AlertsAsked = context.Request.Url.PathAndQuery;
-				context.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes(Alerts));
-				context.Response.Close();
-			}
-		});
+		Alerts.Serve("app-notifications", System.Text.Encoding.UTF8.GetBytes("[]"));
+		Interface.notificationsAddress = Alerts.Address + "app-notifications";
 	}
 }
