@@ -150,7 +150,7 @@ public class DataManager
 
 	/// <summary>
 	/// Returns null for an unparsable root; any missing key or wrong type throws inside the try, is
-	/// logged and yields the list as built so far, which can be partial rather than null.
+	/// logged and also yields null, so a partial list is never returned.
 	/// </summary>
 	List<PackJSON> ReadJSONQuotesDataFile(string path)
 	{
@@ -196,6 +196,7 @@ public class DataManager
 		catch (Exception ex)
 		{
 			Debug.Log(ex.Message);
+			resList = null;
 		}
 		finally
 		{}
@@ -203,8 +204,8 @@ public class DataManager
 	}
 
 	/// <summary>
-	/// Returns null for an unparsable root; a missing required key throws and the half-filled
-	/// PriceJSON is still returned, with later fields keeping their initialiser values.
+	/// Returns null for an unparsable root; a missing required key throws, is logged and also
+	/// yields null, so a half-filled PriceJSON is never returned.
 	/// </summary>
 	PriceJSON ReadJSONPriceDataFile(string path)
 	{
@@ -264,6 +265,7 @@ public class DataManager
 		catch (Exception ex)
 		{
 			Debug.Log("ReadJSONPriceDataFile error: " + ex.Message);
+			priceData = null;
 		}
 		finally
 		{}
@@ -412,8 +414,8 @@ public class DataManager
 				startGold = pr.startGold;
 				if (pr.hintBasePrice != null)
 				{
-					// Lists are copied only when present; the reader always sets both before the
-					// fields after them, so null here means the read stopped early.
+					// Lists are copied only when present; a read that stops early returns null, so
+					// both are set here.
 					hintBasePrice = pr.hintBasePrice.ToArray();
 				}
 				if (pr.packGold != null)

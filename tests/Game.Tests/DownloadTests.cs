@@ -57,6 +57,12 @@ public class DownloadTests
 				Assert.Equal("Sayings", DataManager.Instance.GetPackTitle(2));
 				Assert.Contains("\"Sayings\"", File.ReadAllText(local));
 
+				// A file whose last quote lacks a key is refused whole, not taken up to that quote.
+				int last = bundled.LastIndexOf("\"origin\"");
+				download(bundled.Substring(0, last) + "\"source\"" + bundled.Substring(last + 8));
+				Assert.Equal("Sayings", DataManager.Instance.GetPackTitle(2));
+				Assert.Contains("\"Sayings\"", File.ReadAllText(local));
+
 				download(bundled);
 				Assert.Equal("Proverbs", DataManager.Instance.GetPackTitle(2));
 			}
@@ -65,6 +71,42 @@ public class DownloadTests
 				DataManager.Instance.OnQuotesReloaded -= onReload;
 				WTQUtils.serverAddress = "http://127.0.0.1:9/";
 			}
+	}
+
+	[Fact]
+	public void NewPricesApplyAndAFileLackingAKeyIsRefused()
+	{
+		Home();
+		string bundled = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "PricesAndroid.json"));
+		string local = Path.Combine(World.Data, "PricesAndroid.json");
+		using (var server = new Server())
+		{
+			Action<string> download = text => {
+				server.Serve(WTQUtils.PricesFile, Encoding.UTF8.GetBytes(text));
+				int sent = server.Sent;
+				DataManager.Instance.DownloadPricesJSON();
+				Until(() => server.Sent > sent);
+				// The callback is queued once the file is in place.
+				Thread.Sleep(300);
+				Commands.Frames(0.1f);
+			};
+			WTQUtils.serverAddress = server.Address;
+			try
+			{
+				download(bundled.Replace("\"goldTime\": 90", "\"goldTime\": 60"));
+				Assert.Equal(60, DataManager.goldTime);
+
+				// A file lacking a required key is refused whole: none of its values, and the local copy kept.
+				download(bundled.Replace("\"goldTime\": 90", "\"goldTime\": 45").Replace("\"winGoldBig\": 10,", ""));
+				Assert.Equal(60, DataManager.goldTime);
+				Assert.Contains("\"goldTime\": 60", File.ReadAllText(local));
+			}
+			finally
+			{
+				download(bundled);
+				WTQUtils.serverAddress = "http://127.0.0.1:9/";
+			}
+		}
 	}
 
 	[Fact]
