@@ -18,19 +18,28 @@ public class ThreadedExtractor
 	}
 	
 	bool _isDone;
+	bool _failed;
 	
 	public ThreadedExtractor(string srcPath, string dstPath, ExtractMode mode)
 	{
-		// _isDone is set only after a normal return, so an exception in Zip leaves the waiting
-		// coroutine polling forever and onFinish is never called.
+		// _isDone is set after an exception in Zip too, so the waiting coroutine ends; _failed
+		// then keeps onFinish, which reports a finished extraction, from being called.
 		Thread thread = new Thread(new ThreadStart(() => {
-			if (mode == ExtractMode.FolderMode)
+			try
 			{
-				Zip.ExtractFiles(srcPath, dstPath);
+				if (mode == ExtractMode.FolderMode)
+				{
+					Zip.ExtractFiles(srcPath, dstPath);
+				}
+				else
+				{
+					Zip.UnzipFile(srcPath, dstPath);
+				}
 			}
-			else
+			catch (System.Exception e)
 			{
-				Zip.UnzipFile(srcPath, dstPath);
+				Debug.Log("Extraction from " + srcPath + " failed: " + e.Message);
+				_failed = true;
 			}
 
 			_isDone = true;
@@ -43,7 +52,7 @@ public class ThreadedExtractor
 
 	/// <summary>
 	/// A hidden host object is created on first use to run coroutines. onFinish runs on the main
-	/// thread.
+	/// thread, and only when the extraction did not fail.
 	/// </summary>
 	public static void Extract(string srcPath, string dstPath, ExtractMode mode, System.Action onFinish)
 	{
@@ -64,7 +73,8 @@ public class ThreadedExtractor
 
 		yield return _instance.StartCoroutine ( extractAction.WaitForComplete ( ) );
 
-		onFinish();
+		if (!extractAction._failed)
+			onFinish();
 	}
 
 	public IEnumerator WaitForComplete()

@@ -113,6 +113,15 @@ public class DownloadTests
 	public void TheBackgroundZipIsExtractedAndShown()
 	{
 		Home();
+		// An archive that cannot be read ends its extraction without reporting it finished.
+		string broken = Path.Combine(World.Data, "broken.zip");
+		File.WriteAllText(broken, "not a zip");
+		bool finished = false;
+		ThreadedExtractor.Extract(broken, Path.Combine(World.Data, "broken"), ThreadedExtractor.ExtractMode.FolderMode, () => finished = true);
+		Thread.Sleep(300);
+		Commands.Frames(0.1f);
+		Assert.False(finished);
+
 		var zip = new MemoryStream();
 		using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
 			for (int i = 1; i <= 3; i++)
