@@ -231,12 +231,16 @@ public class PuzzleString : Control {
       #region Check previous lines of letters
       int wl = wordLength[ind] + between[ind];
       // A word that fits is appended. Otherwise its gap is moved to the end of the current line
-      // and the same word is retried on a fresh line. A word longer than a whole line never fits,
-      // so the loop does not end.
+      // and the same word is retried on a fresh line. A word longer than a whole line fills fresh
+      // lines with its letters until the rest fits.
       if (count + wl <= _rowLength) { //fits to current line
         count += wl;
         recursivecount += wl;
         ind++;
+      } else if (count == 0 && between[ind] == 0) { //longer than a line
+        wordLength[ind] -= _rowLength;
+        recursivecount += _rowLength;
+        linelength.Add(_rowLength);
       } else { //overflow
         extralength = between[ind];
         between[ind] = 0;

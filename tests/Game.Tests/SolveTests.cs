@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using Evrerel.Interface;
 using Xunit;
 
 public class SolveTests
@@ -71,6 +73,24 @@ public class SolveTests
 		Assert.Equal(quote, game.quoteString);
 		Assert.Equal(leads, game.leadCount);
 		Assert.True(game.gameState.time >= state.time);
+		World.Home();
+	}
+
+	[Fact]
+	public void AWordLongerThanALineIsBrokenOntoTheNextLine()
+	{
+		World.Home();
+		OpenLevel();
+		var puzzle = World.Scene.gameScreen.transform.Find("PuzzleString").GetComponent<PuzzleString>();
+		string word = new string('A', puzzle.rowLength + 2);
+		// Laid out on a worker, so that a layout that never ends fails the test.
+		Assert.True(Task.Run(() => puzzle.UpdateStrings("TO " + word, "")).Wait(5000));
+		Func<int, Control> cell = i => puzzle.glyphs[i].GetComponent<Control>();
+		// The word starts a fresh line, fills it, and its last two letters start the next one.
+		Assert.Equal(0, cell(3).BorderMin.x);
+		Assert.True(cell(3).BorderMax.y > cell(0).BorderMax.y);
+		Assert.Equal(0, cell(3 + puzzle.rowLength).BorderMin.x);
+		Assert.True(cell(3 + puzzle.rowLength).BorderMax.y > cell(3).BorderMax.y);
 		World.Home();
 	}
 
