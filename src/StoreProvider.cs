@@ -839,8 +839,9 @@ public class StoreProvider
 			{
 				new_se.parentIndex = storeEntries[i].parentIndex;
 
-				// A replaced entry always has a parent, so this index is not -1 here.
-				if (storeEntries[new_se.parentIndex].State != StoreItemState.Stored)
+				// A replaced placeholder has a parent; an item listed twice at the top level has
+				// none, so parentIndex is -1 then.
+				if (new_se.parentIndex != -1 && storeEntries[new_se.parentIndex].State != StoreItemState.Stored)
 				{
 					new_se.State = StoreItemState.StoreItemBought;
 				}

@@ -70,6 +70,14 @@ public class FrameworkTests
 		Assert.Equal(2, store.GetItemsCount(0, 0));
 		Assert.Equal("pack3", store.GetStoreItem(1, 0, 0).inappID);
 		Assert.Equal("wtq.pack1_managed wtq.pack2_managed wtq.pack3_managed", store.TotalStoreString);
+
+		// An item listed twice at the top level: the second replaces the first in place.
+		var twice = new StoreProvider();
+		var item = (System.Collections.IDictionary)MiniJSON.Json.Deserialize("{\"inappID\":\"pack1\",\"storeIDs\":[\"wtq.pack1_managed\"]}");
+		twice.AddStoreEntry(item, -1);
+		twice.AddStoreEntry(item, -1);
+		Assert.Equal(0, twice.GetEntryIndexByInAppID("pack1"));
+		Assert.Equal(-1, twice.GetStoreEntryByIndex(0).parentIndex);
 	}
 
 	class Rows : ListControl
