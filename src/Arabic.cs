@@ -226,6 +226,13 @@ class Arabic
                             continue;
                     }
 
+                    // A haraka is copied unchanged and leaves the join state to the next letter.
+                    if (isTransparentChar(current))
+                    {
+                            s[i - alefs_count] = current;
+                            continue;
+                    }
+
                     int j = i + 1;
                     // Stops at the last index, so j never runs past the end even when only harakat
                     // follow.

@@ -57,6 +57,8 @@ public class FrameworkTests
 		Assert.Equal("abc 12 \u05D2\u05D1\u05D0 def", BidiConvert.Instance.Convert("abc \u05D0\u05D1\u05D2 12 def"));
 		// Seen initial, lam-alef as one final ligature, meem alone.
 		Assert.Equal("\uFEB3\uFEFC\uFEE1", Arabic.process("\u0633\u0644\u0627\u0645"));
+		// A fatha between two behs: initial beh, the fatha, final beh.
+		Assert.Equal("\uFE91\u064E\uFE90", Arabic.process("\u0628\u064E\u0628"));
 	}
 
 	[Fact]
