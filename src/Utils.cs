@@ -340,9 +340,9 @@ public class Utils
 	//Matches words at the beginning of the text or after a whitespace
 	public static bool SearchFunction(string text, string search)
 	{
-		// search is inserted as a regex pattern, so its special characters act as regex syntax. It
-		// matches the start of a word, not the whole word.
-		return Regex.IsMatch(text, "(\\s|^)" + search, RegexOptions.IgnoreCase);
+		// search is escaped, so its special characters match themselves. It matches the start of a
+		// word, not the whole word.
+		return Regex.IsMatch(text, "(\\s|^)" + Regex.Escape(search), RegexOptions.IgnoreCase);
 	}
 	
 	public static void SetLayerRecursively(GameObject obj, int newLayer) 
@@ -398,8 +398,6 @@ public class Utils
 		for (int i = 0; i != childCount; i++)
 		{
 			var child = 	currentTransform.GetChild(i);
-			if(child.renderer != null)
-				foreach(var mat in child.renderer.materials) materialAction(mat);			
 			UpdateMaterialRecursively(child, materialAction);
 		}
 	}

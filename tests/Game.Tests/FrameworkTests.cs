@@ -62,6 +62,23 @@ public class FrameworkTests
 	}
 
 	[Fact]
+	public void SearchTakesTheTextLiterallyAndEachMaterialIsUpdatedOnce()
+	{
+		Assert.True(Utils.SearchFunction("Solar (free) edition", "(fr"));
+		Assert.False(Utils.SearchFunction("Solar free edition", "(fr"));
+
+		var root = new GameObject("Painted");
+		var child = new GameObject("Child");
+		child.transform.parent = root.transform;
+		root.AddComponent<MeshRenderer>().material = new Material(null);
+		child.AddComponent<MeshRenderer>().material = new Material(null);
+		int updates = 0;
+		Utils.UpdateMaterialRecursively(root.transform, material => updates++);
+		Assert.Equal(2, updates);
+		Object.Destroy(root);
+	}
+
+	[Fact]
 	public void StoreProviderReadsItsCatalogue()
 	{
 		_ = World.Scene;
