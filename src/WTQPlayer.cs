@@ -446,7 +446,7 @@ public class WTQPlayer
             if (
             levels[i].LevelQuoteState == QuoteState.QuoteGuessed && 
             (solveDates[i] >= date1 && solveDates[i] <= date2) &&
-            (levels[i].LevelDataGameState.totalhints == 0)
+            (levels[i].LevelDataGameState != null && levels[i].LevelDataGameState.totalhints == 0)
             ) res++;
         }
         return res;
@@ -457,7 +457,8 @@ public class WTQPlayer
         long res = 0L;
         foreach (int i in levels.Keys)
         {
-            res += (int)levels[i].LevelDataGameState.time;
+            if (levels[i].LevelDataGameState != null && levels[i].LevelQuoteState == QuoteState.QuoteGuessed)
+                res += (int)levels[i].LevelDataGameState.time;
         }
         return res;
     }
@@ -467,7 +468,7 @@ public class WTQPlayer
         int res = 0;
         foreach (int i in levels.Keys)
         {
-            if (levels[i].LevelQuoteState == QuoteState.QuoteGuessed && levels[i].LevelDataGameState.totalhints == 0)
+            if (levels[i].LevelQuoteState == QuoteState.QuoteGuessed && levels[i].LevelDataGameState != null && levels[i].LevelDataGameState.totalhints == 0)
                 res++;
         }
         return res;

@@ -67,6 +67,8 @@ public class SolveTests
 		Assert.Equal(Glyph.GlyphState.Fixed, state.keyState(letter));
 		Assert.True(state.time > 8);
 		Assert.Equal(state.time, WTQPlayer.Instance.GetQuoteTime(id));
+		// The half-done quote's time is not counted as time spent solving.
+		Assert.Equal(WTQPlayer.Instance.GetTotalTime(), WTQPlayer.Instance.GetTotalSolvedTime());
 
 		World.Home();
 		OpenLevel();
