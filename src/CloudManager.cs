@@ -420,11 +420,13 @@ public class CloudManager {
     
     /// <summary>
     /// The conflicting cloud copy is merged into local state, and that merge saves again, which
-    /// starts a new cloud write.
+    /// starts a new cloud write. Choosing the original then completes this open, so
+    /// OnSavedGameOpenedWrite writes the merged pref over it.
     /// </summary>
     public void OnSavedGameOpenedConflictWrite (IConflictResolver resolver, ISavedGameMetadata original, byte[] originalData, ISavedGameMetadata unmerged, byte[] unmergedData) {
         Debug.Log ("OnSavedGameOpenedConflictWrite " + original.Filename + "/" + unmerged.Filename);
         UpdateValueForKey ( original.Filename, unmergedData );
+        resolver.ChooseMetadata ( original );
     }
 	
 }

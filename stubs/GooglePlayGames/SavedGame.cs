@@ -21,6 +21,7 @@ namespace GooglePlayGames.BasicApi.SavedGame {
 	}
 
 	public interface IConflictResolver {
+		void ChooseMetadata(ISavedGameMetadata chosenMetadata);
 	}
 
 	public delegate void ConflictCallback(IConflictResolver resolver, ISavedGameMetadata original, byte[] originalData, ISavedGameMetadata unmerged, byte[] unmergedData);
