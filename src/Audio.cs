@@ -195,7 +195,7 @@ public class Audio : MonoBehaviour
 
     public static void PlayClick()
     {
-        PlayOneOfCategory("Buttons", true);
+        PlayOneOfCategory("Buttons");
     }
 
     private void PlayNextMusic()

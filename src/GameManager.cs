@@ -264,8 +264,8 @@ public sealed class GameManager {
         if (this.gameState.StateToSync != null)
         {
             this.gameState.MakeAllCorrectSubstitutes();
-            // Compares day-of-year only, so the same day in another year gives no daily bonus.
-            if (WTQPlayer.Instance.lastGameWon.DayOfYear != DateTime.Now.DayOfYear)
+            // Compares the calendar date, so the same day in another year gives the daily bonus.
+            if (WTQPlayer.Instance.lastGameWon.Date != DateTime.Now.Date)
             {
                 coinsearned.Add(new CoinsAdd(DataManager.dailyGold, Localization.Localize("ADD_COINS_DAILY")));
                 WTQPlayer.Instance.AddGold(DataManager.dailyGold);

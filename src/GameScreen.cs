@@ -229,11 +229,11 @@ public class GameScreen : ScreenPanel
             });
 
             // Pack 1 and games with no coins earned never show an interstitial; otherwise
-            // Range(0,100) yields 0..99, and <= makes interstitialPr+1 of 100 values show it.
+            // Range(0,100) yields 0..99, and < makes interstitialPr of 100 values show it.
             if (GameManager.currentPack != 1 && GameManager.Instance.coinsearned.Count != 0)
             {
                 int rndValue = UnityEngine.Random.Range(0, 100);
-                if (rndValue <= DataManager.interstitialPr)
+                if (rndValue < DataManager.interstitialPr)
                 {
                     Interface.ShowInterstitial();
                 }

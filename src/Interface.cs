@@ -102,7 +102,7 @@ public class Interface : Control {
 	/// Fullscreen is re-applied on every regained focus; the Java class is only found on Android.
 	/// </summary>
 	public void OnApplicationFocus(bool focus) {
-		if (focus) {
+		if (focus && Application.platform == RuntimePlatform.Android) {
 			AndroidJavaObject fullScreenControlClass = new AndroidJavaObject("com.vitotechnology.plugin.FullscreenPlugin");
 			if (fullScreenControlClass != null)
 			{
@@ -639,9 +639,9 @@ public class Interface : Control {
 				}
 				/// show banner with the configured probability
 				int rnd = UnityEngine.Random.Range(0,100);
-				// Range(0,100) gives 0 to 99 and the test is <=, so bannerPr 0 still shows in 1 of
-				// 100 cases and 99 or more always shows.
-				if (rnd <= DataManager.bannerPr) {
+				// Range(0,100) gives 0 to 99 and the test is <, so bannerPr 0 never shows and 100
+				// or more always shows.
+				if (rnd < DataManager.bannerPr) {
 					bannerView.Show();
 				}
 			} else {

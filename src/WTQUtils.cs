@@ -139,6 +139,7 @@ public class WTQUtils {
 			    PlayerPrefs.SetInt("ExtractedBackgrounds", 1);
 				if (BackgroundsLoaded != null) {
 					BackgroundsLoaded();
+					BackgroundsLoaded = null;
 				}
 			}
 
@@ -147,7 +148,7 @@ public class WTQUtils {
 
 	/// <summary>
 	/// Shows the bundled "empty" background at once and swaps in the extracted image when
-	/// available. Handlers added to BackgroundsLoaded are never removed.
+	/// available. Handlers added to BackgroundsLoaded are dropped once they have run.
 	/// </summary>
 	public static void PrepareBackground(SpriteBase sprite, string screenName) {
 		sprite.optionalTexture = Resources.Load(BackgroundString("empty")) as Texture2D;

@@ -102,7 +102,7 @@ public class SolveTests
 		World.Home();
 		var player = WTQPlayer.Instance;
 		int gold = player.gold;
-		bool firstToday = player.lastGameWon.DayOfYear != DateTime.Now.DayOfYear;
+		bool firstToday = player.lastGameWon.Date != DateTime.Now.Date;
 		int id = OpenLevel();
 		var game = GameManager.Instance;
 		string real = Real(id);
