@@ -57,6 +57,25 @@ public class FrameworkTests
 		Assert.Equal("abc 12 \u05D2\u05D1\u05D0 def", BidiConvert.Instance.Convert("abc \u05D0\u05D1\u05D2 12 def"));
 		// Seen initial, lam-alef as one final ligature, meem alone.
 		Assert.Equal("\uFEB3\uFEFC\uFEE1", Arabic.process("\u0633\u0644\u0627\u0645"));
+		// A fatha between two behs: initial beh, the fatha, final beh.
+		Assert.Equal("\uFE91\u064E\uFE90", Arabic.process("\u0628\u064E\u0628"));
+	}
+
+	[Fact]
+	public void SearchTakesTheTextLiterallyAndEachMaterialIsUpdatedOnce()
+	{
+		Assert.True(Utils.SearchFunction("Solar (free) edition", "(fr"));
+		Assert.False(Utils.SearchFunction("Solar free edition", "(fr"));
+
+		var root = new GameObject("Painted");
+		var child = new GameObject("Child");
+		child.transform.parent = root.transform;
+		root.AddComponent<MeshRenderer>().material = new Material(null);
+		child.AddComponent<MeshRenderer>().material = new Material(null);
+		int updates = 0;
+		Utils.UpdateMaterialRecursively(root.transform, material => updates++);
+		Assert.Equal(2, updates);
+		Object.Destroy(root);
 	}
 
 	[Fact]
@@ -70,6 +89,14 @@ public class FrameworkTests
 		Assert.Equal(2, store.GetItemsCount(0, 0));
 		Assert.Equal("pack3", store.GetStoreItem(1, 0, 0).inappID);
 		Assert.Equal("wtq.pack1_managed wtq.pack2_managed wtq.pack3_managed", store.TotalStoreString);
+
+		// An item listed twice at the top level: the second replaces the first in place.
+		var twice = new StoreProvider();
+		var item = (System.Collections.IDictionary)MiniJSON.Json.Deserialize("{\"inappID\":\"pack1\",\"storeIDs\":[\"wtq.pack1_managed\"]}");
+		twice.AddStoreEntry(item, -1);
+		twice.AddStoreEntry(item, -1);
+		Assert.Equal(0, twice.GetEntryIndexByInAppID("pack1"));
+		Assert.Equal(-1, twice.GetStoreEntryByIndex(0).parentIndex);
 	}
 
 	class Rows : ListControl
