@@ -139,6 +139,7 @@ public class Keyboard : Control
 			foreach(Control key in keys.Values) {
 				DestroyImmediate(key.gameObject);
 			}
+			keys.Clear();
 		}
 		else keys = new Dictionary<char, Key>();
 		foreach(char glyph in layout.glyphs()) {

@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
 using Xunit;
 
 public class SolveTests
@@ -113,5 +117,65 @@ public class SolveTests
 		Assert.True(icon.Find("Solved").gameObject.activeSelf);
 		Assert.Equal(game.leadCount.ToString(), icon.Find("Leads").GetComponent<Evrerel.Interface.SpriteText>().Text);
 		World.Home();
+	}
+
+	[Fact]
+	public void ARussianPackFromTheServerPlaysOnItsOwnKeysAndLetters()
+	{
+		World.Home();
+		// An English level first: its keyboard is the one the Russian level replaces.
+		OpenLevel();
+		World.Home();
+		string bundled = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "QuotesAndroid.json"));
+		int reloads = 0;
+		DataManager.QuotesReloadedEvent onReload = () => Interlocked.Increment(ref reloads);
+		DataManager.Instance.OnQuotesReloaded += onReload;
+		// The downloaded copy takes the server's date, which runs ahead of the clock: each download here starts
+		// afresh, and none is left behind for another test.
+		string downloaded = Path.Combine(World.Data, "QuotesDownloaded.json");
+		using (var server = new Server())
+		{
+			Action<string> download = text => {
+				File.Delete(downloaded);
+				server.Serve(WTQUtils.QuotesFile, Encoding.UTF8.GetBytes(text));
+				int before = reloads;
+				DataManager.Instance.DownloadQuotesJSON();
+				for (int i = 0; i < 1000 && reloads == before; i++) {
+					Thread.Sleep(10);
+					Commands.Frames(0.05f);
+				}
+			};
+			try
+			{
+				WTQUtils.serverAddress = server.Address;
+				download(bundled.Replace("\"Quotes\": [", "\"Quotes\": [{\"id\": 9, \"order\": -1, \"lang\": \"ru\", \"price\": 0, \"title\": \"Russian\", " +
+					"\"quotes\": [{\"id\": 9001, \"order\": 0, \"text\": \"Йой и кок\", \"origin\": \"Кай\"}]},"));
+				World.Run("tap Button_SINGLEPLAYER", "tap 0", "tap 0");
+				// The English keys of the level before are gone.
+				var keys = World.Scene.gameScreen.transform.Find("Keyboard").GetComponent<Keyboard>().keys;
+				Assert.Equal(new Alphabet("ru").letters.OrderBy(c => c), keys.Keys.OrderBy(c => c));
+
+				string real = Real(9001);
+				for (int i = 0; i < 30 && !GameManager.Instance.QuoteSolved; i++) {
+					var (shown, letter) = Wrong(real);
+					World.Run("tap " + shown + "_key", "tap " + letter + "_key");
+				}
+				Assert.True(GameManager.Instance.QuoteSolved);
+				// Each capital is drawn from the atlas column of its small letter.
+				var glyphs = World.Scene.gameScreen.transform.Find("PuzzleString").GetComponent<PuzzleString>().glyphs
+					.Select(g => g.GetComponent<SpriteGlyph>()).ToList();
+				Assert.Contains(glyphs, g => g.text == 'Й');
+				foreach (var capital in glyphs.Where(g => char.IsUpper(g.text)))
+					Assert.Equal(glyphs.First(g => g.text == char.ToLower(capital.text)).uv_left, capital.uv_left);
+			}
+			finally
+			{
+				World.Home();
+				download(bundled);
+				File.Delete(downloaded);
+				DataManager.Instance.OnQuotesReloaded -= onReload;
+				WTQUtils.serverAddress = "http://127.0.0.1:9/";
+			}
+		}
 	}
 }
