@@ -173,17 +173,17 @@ public class BlurManager : MonoBehaviour
         if (m_bluredRects == null || m_bluredRects.Length == 0)
             return;
 
-        // The cached blur is reused only if needRedraw is off and the rects match the last blurred
-        // set.
-        if (!needRedraw && CheckLastBlur(m_bluredRects))
+        // The cached blur is reused only if needRedraw is off and the single rect matches the last
+        // blurred one: buffer holds the blur of one rect alone.
+        if (!needRedraw && m_bluredRects.Length == 1 && CheckLastBlur(m_bluredRects))
             DrawLastBlur();
         else
             DrawBlur();
 	}
 
     /// <summary>
-    /// Reuses buffer from the last Blur, which holds only the last rect's result, so each rect is
-    /// drawn with that same image.
+    /// Reuses buffer from the last Blur, which holds only the last rect's result; called for a
+    /// single rect only.
     /// </summary>
     private void DrawLastBlur()
     {
@@ -207,9 +207,8 @@ public class BlurManager : MonoBehaviour
             Blur(screenTexture, current, r, r.intensity);
         }
 
-        // Stores a reference to the array, so changing its items in place goes unnoticed by
-        // CheckLastBlur.
-        lastBluredRects = m_bluredRects;
+        // Stores a copy, so changing the array's items in place forces a new blur.
+        lastBluredRects = (BluredRect[])m_bluredRects.Clone();
     }
 
     private bool CheckLastBlur(BluredRect[] rects)

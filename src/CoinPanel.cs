@@ -19,6 +19,10 @@ public class CoinPanel:MonoBehaviour {
 		};
 	}
 	
+	void OnDestroy() {
+		WTQPlayer.Instance.OnGoldChanged -= GoldChanged;
+	}
+	
 	private void GoldChanged() {
 		coinValue.Text = WTQPlayer.Instance.gold.ToString();
 	}

@@ -147,7 +147,7 @@ public static class GLExt
         return quad;
     }
 
-    public static void RoundToInt(this Rect rect)
+    public static void RoundToInt(this ref Rect rect)
     {
         rect.x = Mathf.RoundToInt(rect.x);
         rect.y = Mathf.RoundToInt(rect.y);

@@ -163,7 +163,7 @@ public class HintScreen : Control
 
         base.OnEnableImplEvrerel();
 
-        // Animates from 1 down to 0.
+        // Animates from 0 (hidden) up to 1 (shown); StartAnimation takes the target first.
         showAnimation.StartAnimation(1.0f, 0.0f, Curve.NonLinear, 1.0f);
         HardwareInputManager.BackPressed += BackHandler;
         Debug.LogError("HintScreenEnableAnimation not implemented");

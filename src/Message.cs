@@ -20,7 +20,7 @@ public class Message : Button {
 	
 	void Start () {
 		Utils.ChangeStyleRecursively(transform, Styles.Instance.ColorByKey, Styles.Instance.FontSizeByKey);
-		// The handle holds this component and is kept for its lifetime.
+		// The handle holds this component and is kept for its lifetime; OnDestroy frees it.
 		_handle = GCHandle.Alloc (this, GCHandleType.Normal); 
 		if (fbButton != null)
 			fbButton.OnButtonClick = ShareQuote;
@@ -30,6 +30,11 @@ public class Message : Button {
     		if (Time.time - showTime < WaitSeconds) return;
 			if (OnMessageClick != null) OnMessageClick();
 		};
+	}
+	
+	void OnDestroy() {
+		if (_handle.IsAllocated)
+			_handle.Free();
 	}
 	
 	public override void OnEnableImplEvrerel() {

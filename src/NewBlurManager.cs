@@ -56,6 +56,11 @@ public class NewBlurManager : MonoBehaviour
 			DestroyImmediate(targetTexture);
 			targetTexture = null;
 		}
+		if(displayTexture != null)
+		{
+			DestroyImmediate(displayTexture);
+			displayTexture = null;
+		}
 	}
 
 	void LateUpdate () {

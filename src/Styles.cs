@@ -109,7 +109,7 @@ public class Styles
 
 	private bool LoadColorTags(Dictionary<string, object> djson)
 	{
-		var dcolors = djson["colors"] as Dictionary<string, object>;
+		var dcolors = djson.GetOrElse("colors") as Dictionary<string, object>;
 		if(dcolors == null)
 			return false;
 
@@ -132,7 +132,7 @@ public class Styles
 
 	private bool LoadFontSizeTags(Dictionary<string, object> djson)
 	{
-		var dfontSizes = djson["fontSizes"] as Dictionary<string, object>;
+		var dfontSizes = djson.GetOrElse("fontSizes") as Dictionary<string, object>;
 		if(dfontSizes == null)
 			return false;
 
@@ -152,7 +152,7 @@ public class Styles
 
 	private bool LoadModes(Dictionary<string, object> djson)
 	{
-		var dmodes = djson["modes"] as Dictionary<string, object>;
+		var dmodes = djson.GetOrElse("modes") as Dictionary<string, object>;
 		if(dmodes == null)
 			return false;
 
@@ -223,7 +223,7 @@ public class Styles
 
 	public Color ColorByKey(string key)
 	{
-		if(!isLoaded) return Color.yellow;
+		if(!isLoaded || CurrentModeTag == null) return Color.yellow;
 
 		Color color;
 		if(modes[CurrentModeTag].colors.TryGetValue(key, out color))
@@ -240,7 +240,7 @@ public class Styles
 	/// </summary>
 	public Color ColorByKey(string key, string defaultKey)
 	{
-		if(!isLoaded) return Color.yellow;
+		if(!isLoaded || CurrentModeTag == null) return Color.yellow;
 
 		Color color;
 		if(modes[CurrentModeTag].colors.TryGetValue(key, out color))
@@ -258,8 +258,8 @@ public class Styles
 	
 	public int FontSizeByKey(string key)
 	{
-		// 100 is returned when the table isn't loaded or the key is missing.
-		if(!isLoaded) return 100;
+		// 100 is returned when the table isn't loaded, no mode is set or the key is missing.
+		if(!isLoaded || CurrentModeTag == null) return 100;
 
 		int fontSizeTag;
 		if(modes[CurrentModeTag].fontSize.TryGetValue(key, out fontSizeTag))
@@ -274,15 +274,16 @@ public class Styles
 	internal static Color? ColorFromList(object obj)
 	{
 		var list = obj as List<object>;
-		if(list == null)
+		// Only a list of at least four numbers is a color.
+		if(list == null || list.Count < 4 || !list.TrueForAll(c => c is long || c is double))
 			return null;
 
-		// Components are 0–255 integers in RGBA order, scaled to 0–1. E.g. [255, 51, 0, 255] gives
+		// Components are 0–255 numbers in RGBA order, scaled to 0–1. E.g. [255, 51, 0, 255] gives
 		// (1, 0.2, 0, 1).
-		var r = (long)list[0] / 255.0f;
-		var g = (long)list[1] / 255.0f;
-		var b = (long)list[2] / 255.0f;
-		var a = (long)list[3] / 255.0f;
+		var r = Convert.ToSingle(list[0]) / 255.0f;
+		var g = Convert.ToSingle(list[1]) / 255.0f;
+		var b = Convert.ToSingle(list[2]) / 255.0f;
+		var a = Convert.ToSingle(list[3]) / 255.0f;
 		return new Color(r, g, b, a);
 	}
 
