@@ -36,14 +36,14 @@ public class MessageCoins : Message {
 		// An empty title takes no title spacing.
 		if (TitleText.Text == null || TitleText.Text == string.Empty) sp = 0;
 		float visibleHeight = visibleArea.DesignSize.y;
-		float freeSpace = visibleHeight - 2*TitleText.BorderMax.y - TitleText.DesignSize.y;
-		// Rows share the space below the title but never exceed 18 units; with no strings the
-		// division gives infinity and the cap of 18 applies.
+		float freeSpace = visibleHeight - 2*TitleText.BorderMax.y - TitleText.DesignSize.y - sp;
+		// Rows share the space below the title and its spacing but never exceed 18 units; with no
+		// strings the division gives infinity and the cap of 18 applies.
 		float fontSize = Mathf.Min(WholePixel(freeSpace/strings.Count), 18);
 		for (int i = 0; i < strings.Count; i++) {
 			strings[i].DesignSize.y = fontSize;
-			// Rows are stacked directly below the title, one row height apart.
-			strings[i].BorderMax.y = TitleText.BorderMax.y+TitleText.DesignSize.y+ i*fontSize; 
+			// Rows are stacked below the title and its spacing, one row height apart.
+			strings[i].BorderMax.y = TitleText.BorderMax.y+TitleText.DesignSize.y+sp+ i*fontSize; 
 		}
 	}
 }

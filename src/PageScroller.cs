@@ -80,7 +80,7 @@ public class PageScroller : Control {
       _pagecount++;
     }
     // With zero items _pagecount is 0, so this clamps to -1 and the page is initialised with -1.
-    _curpage = Mathf.Clamp(_curpage, 0, _pagecount - 1);
+    CurrentPage = Mathf.Clamp(_curpage, 0, _pagecount - 1);
     page.GetComponent<Page>().Init(_curpage);
     _pageIndicator.pageCount = _pagecount;
     OnLayout();

@@ -89,7 +89,7 @@ public class TutorialLayer : Control {
 
 		if (tutorial.state == CommandState.CommandWait && tutorial.GetObjectName() != string.Empty) {
 			GameObject target = GameObject.Find(tutorial.GetObjectName());
-			Control pt = target.GetComponent<Control>();
+			Control pt = target == null ? null : target.GetComponent<Control>();
 			if (pt != null) {
 				if (SmoothDamp(
 					ref arrowAddDelta,
