@@ -60,13 +60,21 @@ namespace Evrerel
                 {
                     // The queue is copied and cleared before running, so actions queued while
                     // these run wait for the next frame. They still run under the lock, so other
-                    // threads calling Add block until they finish.
+                    // threads calling Add block until they finish. An action that throws is
+                    // reported and the rest of the batch still runs.
                     var nactions = actions.ToArray();
                     actions.Clear();
 
                     foreach (Action action in nactions)
                     {
-                        action.Invoke();
+                        try
+                        {
+                            action.Invoke();
+                        }
+                        catch (Exception e)
+                        {
+                            Debug.LogError(e);
+                        }
                     }
                 }
             }

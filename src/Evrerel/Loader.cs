@@ -157,7 +157,9 @@ namespace Evrerel
 		{
 			if( sync == false )
 			{			
-				_requests[_currentLoadItem]( _currentLoadItem, this._texture);
+				// An item unloaded while its texture was being made has no handler left.
+				if( _requests.ContainsKey(_currentLoadItem) )
+					_requests[_currentLoadItem]( _currentLoadItem, this._texture);
 				_queue.Remove(_currentLoadItem);
 				_requests.Remove(_currentLoadItem);
 				_currentLoadItem = null;

@@ -205,10 +205,10 @@ namespace Evrerel
         public void ReadTextureDataCallback(string msg)
         {
             string[] args = msg.Split();
-            int processID = Convert.ToInt16(args[0]);
-            int offset = Convert.ToInt16(args[1]);
-            int length = Convert.ToInt16(args[2]);
-            int readed = Convert.ToInt16(args[3]);
+            int processID = Convert.ToInt32(args[0]);
+            int offset = Convert.ToInt32(args[1]);
+            int length = Convert.ToInt32(args[2]);
+            int readed = Convert.ToInt32(args[3]);
 
             // Data is passed on only when the fourth field is zero.
             if (readed == 0)

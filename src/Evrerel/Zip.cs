@@ -53,7 +53,7 @@ namespace Evrerel
 		/// </summary>
 		public static void ExtractFiles(string zipPathAndFile, string outputFolder)
 		{		
-			ZipInputStream s = new ZipInputStream(File.OpenRead(zipPathAndFile));
+			using ZipInputStream s = new ZipInputStream(File.OpenRead(zipPathAndFile));
 			
 			ZipEntry theEntry;
 			byte[] data = new byte[2048];
@@ -77,7 +77,7 @@ namespace Evrerel
 					if (!Directory.Exists(fullDirPath)) Directory.CreateDirectory(fullDirPath);
 
 					// File.Create overwrites an existing file.
-					FileStream streamWriter = File.Create(fullPath);
+					using FileStream streamWriter = File.Create(fullPath);
 	
 					int size = 2048;
 					while (true)

@@ -1,6 +1,7 @@
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Evrerel;
 using Evrerel.Interface;
@@ -74,25 +75,32 @@ public class FrameworkTests
 
 	class Rows : ListControl
 	{
+		public float space = 100;
 		public override int ItemCount(int section) { return 30; }
-		public override float GetItemSpace(int section, int index) { return 100; }
+		public override float GetItemSpace(int section, int index) { return space; }
 		public override Control CreateItem(int section, int index) { return new GameObject("Row" + index).AddComponent<Control>(); }
+	}
+
+	static T Add<T>(string name) where T : Control
+	{
+		World.Home();
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.parent = World.Scene.transform;
+		var control = go.AddComponent<T>();
+		control.Anchor = new[] { Control.anchor.BOTH_SIDE, Control.anchor.BOTH_SIDE };
+		control.mouseControl = true;
+		go.SetActive(true);
+		Commands.Frames(0.5f);
+		return control;
 	}
 
 	[Fact]
 	public void ListControlScrollsWithADrag()
 	{
-		World.Home();
-		var go = new GameObject("Rows");
-		go.SetActive(false);
-		go.transform.parent = World.Scene.transform;
-		var list = go.AddComponent<Rows>();
-		list.Anchor = new[] { Control.anchor.BOTH_SIDE, Control.anchor.BOTH_SIDE };
-		list.mouseControl = true;
-		go.SetActive(true);
+		var list = Add<Rows>("Rows");
 		try
 		{
-			Commands.Frames(0.5f);
 			Assert.NotNull(list.GetItem(0, 0));
 			World.Run("drag 360 200 360 1000");
 			Assert.True(list.FirstVisibleItem.Value >= 8);
@@ -100,8 +108,156 @@ public class FrameworkTests
 		}
 		finally
 		{
-			Object.Destroy(go);
+			Object.Destroy(list.gameObject);
 			Commands.Frames(0.1f);
 		}
+	}
+
+	[Fact]
+	public void ListControlScrollsToAnItemAndKeepsItWhenTheContentIsReset()
+	{
+		var list = Add<Rows>("Rows");
+		try
+		{
+			list.ScrollToItem(0, 20, true);
+			Commands.Frames(3);
+			Assert.Equal(20, list.FirstVisibleItem.Value);
+			// Rows from 25 on are asked for again; the view stays on row 20, further down than one view length.
+			list.ResetContent(0, 25);
+			Commands.Frames(3);
+			Assert.Equal(20, list.FirstVisibleItem.Value);
+			// Taller rows: row 20 moves down and the view follows it.
+			list.space = 120;
+			list.SimpleResetContent();
+			Commands.Frames(3);
+			Assert.Equal(20, list.FirstVisibleItem.Value);
+		}
+		finally
+		{
+			Object.Destroy(list.gameObject);
+			Commands.Frames(0.1f);
+		}
+	}
+
+	class Roll : CurveRoll
+	{
+		public int clicked = -1;
+		// Three items; the places past the last one stay empty.
+		public override Control CreateItem(int index) { return index < 3 ? new GameObject("RollItem" + index).AddComponent<Control>() : null; }
+		public override Vector2 CurveOffset(float progress) { return new Vector2(progress * 300, 40); }
+		public override Vector2 CurveSize(float progress) { return new Vector2(40, 40); }
+		public override void OnItemClick(int index) { clicked = index; }
+	}
+
+	[Fact]
+	public void CurveRollClickReachesAnItemWhenPlacesPastTheEndAreEmpty()
+	{
+		var roll = Add<Roll>("Roll");
+		try
+		{
+			World.Run("tap RollItem1");
+			Assert.Equal(1, roll.clicked);
+		}
+		finally
+		{
+			Object.Destroy(roll.gameObject);
+			Commands.Frames(0.1f);
+		}
+	}
+
+	// Every row the same plain entry; other answers are defaults.
+	public class SearchRows : DispatchProxy
+	{
+		protected override object Invoke(MethodInfo method, object[] args)
+		{
+			if (method.Name == "GetSearchItem")
+				return new SearchItem { Title = "row" };
+			return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? System.Activator.CreateInstance(method.ReturnType) : null;
+		}
+	}
+
+	static ListItem Row(Transform list)
+	{
+		var row = new GameObject("Row");
+		row.transform.parent = list;
+		row.AddComponent<Button>();
+		foreach (string name in new[] { "title", "comment" })
+			new GameObject(name).AddComponent<SpriteText>().transform.parent = row.transform;
+		return row.AddComponent<ListItem>();
+	}
+
+	[Fact]
+	public void SearchListReusesAParkedRowAfterAnotherListWithParkedRowsIsGone()
+	{
+		_ = World.Scene;
+		var view = new GameObject("SearchView").AddComponent<SearchView>();
+		var gone = new GameObject("GoneList").AddComponent<SearchList>();
+		var kept = new GameObject("KeptList").AddComponent<SearchList>();
+		gone.searchProvider = kept.searchProvider = DispatchProxy.Create<ISearchProvider, SearchRows>();
+		try
+		{
+			// Rows scrolled out of each list are parked for reuse; then one list goes, with its rows.
+			gone.WillItemDestroy(Row(gone.transform), 0, 0);
+			var parked = Row(kept.transform);
+			kept.WillItemDestroy(parked, 0, 1);
+			Object.Destroy(gone.gameObject);
+			Commands.Frames(0.1f);
+			Assert.Same(parked, kept.CreateItem(0, 0));
+		}
+		finally
+		{
+			Object.Destroy(view.gameObject);
+			Object.Destroy(kept.gameObject);
+			Commands.Frames(0.1f);
+		}
+	}
+
+	[Fact]
+	public void DispatcherRunsTheRestOfABatchWhenOneActionThrows()
+	{
+		_ = World.Scene;
+		Dispatcher.EnsureDispatcher();
+		bool ran = false;
+		Dispatcher.Add(() => { throw new System.InvalidOperationException("failed action"); });
+		Dispatcher.Add(() => ran = true);
+		Commands.Frames(0.1f);
+		Assert.True(ran);
+	}
+
+	[Fact]
+	public void TextureLoaderGoesOnToTheNextTextureAfterAnUnload()
+	{
+		_ = World.Scene;
+		string file = Path.Combine(Application.dataPath, "Resources", "Textures", "background", "fon_(16_9)_01.png");
+		var loader = new QLoader();
+		var first = new TextureLoadItem(file, 512);
+		Texture2D unloaded = null, second = null;
+		loader.Load(first, (item, t) => unloaded = t);
+		loader.Load(new TextureLoadItem(file, 256), (item, t) => second = t);
+		Engine.Frame();
+		// The first one's data has arrived; it is unloaded before its texture is ready.
+		loader.Unload(first);
+		Commands.Frames(0.2f);
+		Assert.Null(unloaded);
+		Assert.NotNull(second);
+	}
+
+	[Fact]
+	public void ZipLeavesNoFileOpenWhenAnEntryIsCutShort()
+	{
+		string dir = Path.Combine(World.Data, "zipcut");
+		Directory.CreateDirectory(dir);
+		string zip = Path.Combine(dir, "c.zip");
+		using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+		using (var entry = archive.CreateEntry("c.txt").Open())
+			entry.Write(Enumerable.Range(0, 100000).Select(i => (byte)(i * 7919 >> 3)).ToArray());
+		// A download cut off in the middle of the entry.
+		using (var stream = File.OpenWrite(zip))
+			stream.SetLength(stream.Length / 2);
+		Assert.ThrowsAny<System.Exception>(() => Zip.ExtractFiles(zip, Path.Combine(dir, "out")));
+		// What this process has open (a descriptor closed meanwhile counts as none).
+		var open = Directory.GetFiles("/proc/self/fd").Select(fd => { try { return new FileInfo(fd).LinkTarget; } catch (IOException) { return null; } }).ToList();
+		Assert.DoesNotContain(Path.GetFullPath(zip), open);
+		Assert.DoesNotContain(Path.GetFullPath(Path.Combine(dir, "out", "c.txt")), open);
 	}
 }

@@ -93,6 +93,9 @@ namespace Evrerel.Interface {
 			float minDist = float.PositiveInfinity;
 			foreach (int index in visibleItems.Keys) {
 				var ctrl = visibleItems[index];
+				// Places the factory left empty are stored as null and cannot be clicked.
+				if (ctrl == null)
+					continue;
 
 				float dist = (ctrl.get_position() - relCenter).sqrMagnitude;
 				if (dist < minDist) {
@@ -106,7 +109,7 @@ namespace Evrerel.Interface {
 
         public override void OnClick(Vector2 pos) {
             int index = FindClosestVisibleIndex(pos);
-			if (visibleItems.ContainsKey(index)) { 
+			if (visibleItems.ContainsKey(index) && visibleItems[index] != null) { 
 				OnItemClick(index);
 			}
         }

@@ -257,10 +257,11 @@ namespace Evrerel.Interface
 				if (itemOffsets != null && firstitem.Key >= 0 && firstitem.Key < itemOffsets.Count && firstitem.Value < itemOffsets[firstitem.Key].Count) {
 					float itemoffset = itemOffsets[firstitem.Key][firstitem.Value];
 					float sp = itemSpaces[firstitem.Key][firstitem.Value];
-					scrollPosition = Mathf.Clamp(itemoffset + firstitemoffset * sp, 0.0f, mysize);
+					scrollPosition = ClampPos(itemoffset + firstitemoffset * sp);
 					// Snaps to the next item when more than half of the first one was hidden.
-					float target = Mathf.Clamp(firstitemoffset > 0.5f ? itemoffset + sp : itemoffset, 0.0f, mysize);
+					float target = ClampPos(firstitemoffset > 0.5f ? itemoffset + sp : itemoffset);
 					scrollSpeed = (target - scrollPosition) * scrollFriction;
+					targetPosition = target;
 					SaveReleaseState();
 				}
 			}
@@ -550,7 +551,7 @@ namespace Evrerel.Interface
 				scrollPosition = newPos;
 				scrollSpeed = 0;
 			}
-			targetPosition = scrollPosition;
+			targetPosition = newPos;
 			SaveReleaseState();
 		}
 		public void StopScrolling() {

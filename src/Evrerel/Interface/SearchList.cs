@@ -89,7 +89,9 @@ namespace Evrerel.Interface
             ListItem item;
             
             // A pooled row keeps its right-hand details control and its left icon from its last
-            // use; the steps below overwrite every field that varies per row.
+            // use; the steps below overwrite every field that varies per row. Rows destroyed since
+            // they were parked (with their list or the scene) are dropped from the pool.
+            cacheItems.RemoveAll(row => row == null);
             if (cacheItems.Count > 0)
             {
                 itemObj = cacheItems[0];
