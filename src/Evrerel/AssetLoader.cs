@@ -65,6 +65,7 @@ namespace Evrerel
                 {
                     Debug.Log("AssetLoader.LoadFromBundle: " + path + " ERROR: " + www.error);
                 }
+                www.Dispose();
             }
 
             if (bundle != null)
@@ -143,7 +144,10 @@ namespace Evrerel
             {
                 string id;
                 if (!objToTid.TryGetValue(obj, out id))
+                {
                     Debug.Log("IdentifiedObjectRefCounting.DecrementRefCount: ref count is already 0 for " + obj.ToString());
+                    return -1;
+                }
 
                 ObjRefCount orc;
                 idToObjRefCount.TryGetValue(id, out orc);

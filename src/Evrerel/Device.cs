@@ -248,10 +248,10 @@ namespace Evrerel
 		{
 			get
 			{
-				// A new Java object is created on every read; this only works on Android with that
-				// plugin present.
-				AndroidJavaObject obj = new AndroidJavaObject("com.vitotechnology.plugin.AmPlugin");
-				return !obj.Call<bool>("Is24HourFormat");
+				// A new Java object is created and released on every read; this only works on
+				// Android with that plugin present.
+				using (AndroidJavaObject obj = new AndroidJavaObject("com.vitotechnology.plugin.AmPlugin"))
+					return !obj.Call<bool>("Is24HourFormat");
 			}
 		}
 	}

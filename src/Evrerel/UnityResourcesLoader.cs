@@ -61,6 +61,7 @@ namespace Evrerel
 				if( !objToTid.TryGetValue( obj, out id ) )
 				{
 					Debug.Log( "IdentifiedObjectRefCounting.DecrementRefCount: ref count is already 0 for " + obj.ToString() );
+					return -1;
 				}
 
 				ObjRefCount rc;

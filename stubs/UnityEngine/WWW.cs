@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
@@ -67,5 +67,7 @@ namespace UnityEngine
 		public Texture2D texture { get { return new Texture2D("", bytes); } }
 
 		public AssetBundle assetBundle { get { return null; } }
+
+		public void Dispose() { }
 	}
 }

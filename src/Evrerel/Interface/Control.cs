@@ -86,7 +86,8 @@ namespace Evrerel.Interface
 		Dictionary<Transform, Control> components = new Dictionary<Transform, Control>();
 		
 		// these needed only to set local position without touching world position     
-		protected Vector3 local_position = Vector3.zero;
+		// NaN equals no position, so the first layout always sets transform.localPosition.
+		protected Vector3 local_position = new Vector3(float.NaN, float.NaN, float.NaN);
 		
 		public float FinalAlpha { get { return finalAlpha; } }
 		public int ScaleType {
@@ -473,7 +474,7 @@ namespace Evrerel.Interface
 		{
 			// Rounds half of x up to a whole pixel and doubles, giving an even pixel count so a
 			// centered control stays pixel aligned.
-			return WholePixel(x / 2 + 0.5) * 2;
+			return (float)(Math.Ceiling(x / 2 * PixelScale) / PixelScale * 2);
 		}
 		
 		public Vector2 WholeVector(double x, double y)
