@@ -93,6 +93,8 @@ public class FrameworkTests
 
 		// An item listed twice at the top level: the second replaces the first in place.
 		var twice = new StoreProvider();
+		// It has no billing hooked, which its finalizer would unhook.
+		System.GC.SuppressFinalize(twice);
 		var item = (System.Collections.IDictionary)MiniJSON.Json.Deserialize("{\"inappID\":\"pack1\",\"storeIDs\":[\"wtq.pack1_managed\"]}");
 		twice.AddStoreEntry(item, -1);
 		twice.AddStoreEntry(item, -1);
