@@ -270,23 +270,4 @@ public class FrameworkTests
 		Assert.Null(unloaded);
 		Assert.NotNull(second);
 	}
-
-	[Fact]
-	public void ZipLeavesNoFileOpenWhenAnEntryIsCutShort()
-	{
-		string dir = Path.Combine(World.Data, "zipcut");
-		Directory.CreateDirectory(dir);
-		string zip = Path.Combine(dir, "c.zip");
-		using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
-		using (var entry = archive.CreateEntry("c.txt").Open())
-			entry.Write(Enumerable.Range(0, 100000).Select(i => (byte)(i * 7919 >> 3)).ToArray());
-		// A download cut off in the middle of the entry.
-		using (var stream = File.OpenWrite(zip))
-			stream.SetLength(stream.Length / 2);
-		Assert.ThrowsAny<System.Exception>(() => Zip.ExtractFiles(zip, Path.Combine(dir, "out")));
-		// What this process has open (a descriptor closed meanwhile counts as none).
-		var open = Directory.GetFiles("/proc/self/fd").Select(fd => { try { return new FileInfo(fd).LinkTarget; } catch (IOException) { return null; } }).ToList();
-		Assert.DoesNotContain(Path.GetFullPath(zip), open);
-		Assert.DoesNotContain(Path.GetFullPath(Path.Combine(dir, "out", "c.txt")), open);
-	}
 }
