@@ -154,7 +154,7 @@ public class DownloadTests
 	}
 
 	// Runs frames while downloads go on, for up to 10 s.
-	static void Until(Func<bool> done)
+	internal static void Until(Func<bool> done)
 	{
 		for (int i = 0; i < 1000 && !done(); i++)
 		{

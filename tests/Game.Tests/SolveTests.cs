@@ -162,10 +162,7 @@ public class SolveTests
 				server.Serve(WTQUtils.QuotesFile, Encoding.UTF8.GetBytes(text));
 				int before = reloads;
 				DataManager.Instance.DownloadQuotesJSON();
-				for (int i = 0; i < 1000 && reloads == before; i++) {
-					Thread.Sleep(10);
-					Commands.Frames(0.05f);
-				}
+				DownloadTests.Until(() => reloads > before);
 			};
 			try
 			{
