@@ -38,8 +38,8 @@ public class AboutScreen : Control
         WTQUtils.SetButtonTitle(_backButton, "BACK");
         _backButton.OnButtonClick = (who) => BackHandler();
 
-        GameObject t1 = WTQUtils.CreateTemplate("Title");
-        title = ((GameObject)Instantiate(t1)).GetComponent<SpriteText>();
+        GameObject titleTemplate = WTQUtils.CreateTemplate("Title");
+        title = ((GameObject)Instantiate(titleTemplate)).GetComponent<SpriteText>();
         title.gameObject.transform.parent = transform;
         title.Text = Localization.Localize("About");
         SetActive(false);
@@ -56,11 +56,11 @@ public class AboutScreen : Control
             Sharing.Instance.ShareEmail(WTQUtils.GetSupportMailBody(), null, "Support", "support@quotesgame.example");
         };
 
-        GameObject T = WTQUtils.CreateTemplate("AppLinkItem");
+        GameObject appItemTemplate = WTQUtils.CreateTemplate("AppLinkItem");
         Transform parent = this.GetChild<Control>("AppLinks").transform;
-        appItems.Add(CreateAppItem(T, parent, "solarwalk"));
-        appItems.Add(CreateAppItem(T, parent, "solarwalkfree"));
-        appItems.Add(CreateAppItem(T, parent, "starwalk"));
+        appItems.Add(CreateAppItem(appItemTemplate, parent, "solarwalk"));
+        appItems.Add(CreateAppItem(appItemTemplate, parent, "solarwalkfree"));
+        appItems.Add(CreateAppItem(appItemTemplate, parent, "starwalk"));
         float sum = appItems.Count * appItems[0].DesignSize.x;
         float spare = Screen.width / PixelScale - sum;
         float shift = (spare)/2;
