@@ -123,7 +123,7 @@ public class AnimatedDouble : AnimatedEntity<double>
 {
 	public override double Interpolate(double x1, double x2, float alpha1, float alpha2)
 	{
-		return (double)(x1 * (double)alpha1 + x2 * (double)alpha2);
+		return x1 * alpha1 + x2 * alpha2;
 	}
 }
 
