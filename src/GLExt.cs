@@ -12,8 +12,8 @@ public static class GLExt
         // "Direct3D" gets the adjusted projection.
         bool d3d = SystemInfo.graphicsDeviceVersion.IndexOf ("Direct3D") > -1;
         
-        Matrix4x4 V = tr.localToWorldMatrix;
-        Matrix4x4 VP = cam.worldToCameraMatrix; 
+        Matrix4x4 M = tr.localToWorldMatrix;
+        Matrix4x4 V = cam.worldToCameraMatrix; 
         Matrix4x4 P = cam.projectionMatrix;
         
         if (d3d)
@@ -33,7 +33,7 @@ public static class GLExt
         
         // Applied right to left to a vertex: the transform's local-to-world matrix, then the
         // camera's view, then projection.
-        return P * VP * V;
+        return P * V * M;
     }
     
     public static void DrawQuad (Rect srcRect, Rect dstRect)
