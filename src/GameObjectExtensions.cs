@@ -13,19 +13,19 @@ public static class GameObjectExtensions
 
         // All eight corners of the world bounds are projected; the z of each screen point is
         // dropped.
-        Vector2 uppermostRightCorner = cam.WorldToScreenPoint(center + new Vector3(-ex, ey, ez));
-        Vector2 uppermostLeftCorner = cam.WorldToScreenPoint(center + new Vector3(ex, ey, ez));
-        Vector2 lowermostCorner = cam.WorldToScreenPoint(center + new Vector3(ex, -ey, ez));
+        Vector2 uppermostLeftCorner = cam.WorldToScreenPoint(center + new Vector3(-ex, ey, ez));
+        Vector2 uppermostRightCorner = cam.WorldToScreenPoint(center + new Vector3(ex, ey, ez));
+        Vector2 lowermostRightCorner = cam.WorldToScreenPoint(center + new Vector3(ex, -ey, ez));
         Vector2 lowermostLeftCorner = cam.WorldToScreenPoint(center + new Vector3(-ex, -ey, ez));
 
-        Vector2 uppermostRightCornerFar = cam.WorldToScreenPoint(center + new Vector3(-ex, ey, -ez));
-        Vector2 uppermostLeftCornerFar = cam.WorldToScreenPoint(center + new Vector3(ex, ey, -ez));
-        Vector2 lowermostCornerFar = cam.WorldToScreenPoint(center + new Vector3(ex, -ey, -ez));
+        Vector2 uppermostLeftCornerFar = cam.WorldToScreenPoint(center + new Vector3(-ex, ey, -ez));
+        Vector2 uppermostRightCornerFar = cam.WorldToScreenPoint(center + new Vector3(ex, ey, -ez));
+        Vector2 lowermostRightCornerFar = cam.WorldToScreenPoint(center + new Vector3(ex, -ey, -ez));
         Vector2 lowermostLeftCornerFar = cam.WorldToScreenPoint(center + new Vector3(-ex, -ey, -ez));
 
         Vector2[] points = new Vector2[] {
-            uppermostRightCorner, uppermostLeftCorner,  lowermostLeftCorner, lowermostCorner,
-            uppermostRightCornerFar, uppermostLeftCornerFar,  lowermostLeftCornerFar,  lowermostCornerFar,
+            uppermostLeftCorner, uppermostRightCorner,  lowermostLeftCorner, lowermostRightCorner,
+            uppermostLeftCornerFar, uppermostRightCornerFar,  lowermostLeftCornerFar,  lowermostRightCornerFar,
         };
 
         // Starting from the opposite edges makes the first point set every bound.
