@@ -53,13 +53,13 @@ public class MainMenu : ScreenPanel {
 	
 	private Button CreateButton(GameObject buttonTemplate, string caption)
 	{
-		Button singlePlayerButton = (Instantiate(buttonTemplate) as GameObject).GetComponent<Button>();
-		WTQUtils.SetButtonTitle(singlePlayerButton, caption);
-		singlePlayerButton.OnButtonClick += OnButtonClick;
-		singlePlayerButton.transform.parent = transform; // add child
-		singlePlayerButton.alpha = 0;
-		singlePlayerButton.Layout(this);
-		return singlePlayerButton;
+		Button button = (Instantiate(buttonTemplate) as GameObject).GetComponent<Button>();
+		WTQUtils.SetButtonTitle(button, caption);
+		button.OnButtonClick += OnButtonClick;
+		button.transform.parent = transform; // add child
+		button.alpha = 0;
+		button.Layout(this);
+		return button;
 	}
 	
 	private void OnButtonClick(Button button)
