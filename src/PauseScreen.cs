@@ -14,7 +14,7 @@ public class PauseScreen : ScreenPanel {
 
     GameObject template = WTQUtils.CreateTemplate("MenuButton");
     this._resumeButton = (Instantiate(template) as GameObject).GetComponent<Button>();
-    if ((bool)this._resumeButton) {
+    if (this._resumeButton) {
       WTQUtils.SetButtonTitle(this._resumeButton, "RESUME");
       this._resumeButton.gameObject.transform.parent = transform;
       this._resumeButton.OnButtonClick = delegate (Button who) {
@@ -25,7 +25,7 @@ public class PauseScreen : ScreenPanel {
     }
 
     this._levelSelectButton = (Instantiate(template) as GameObject).GetComponent<Button>();
-    if ((bool)this._levelSelectButton) {
+    if (this._levelSelectButton) {
       WTQUtils.SetButtonTitle(this._levelSelectButton, "LEVELSELECT");
       this._levelSelectButton.gameObject.transform.parent = transform;
       this._levelSelectButton.OnButtonClick = delegate (Button who) {
@@ -35,7 +35,7 @@ public class PauseScreen : ScreenPanel {
     }
 
     this._mainMenuButton = (Instantiate(template) as GameObject).GetComponent<Button>();
-    if ((bool)this._mainMenuButton) {
+    if (this._mainMenuButton) {
       WTQUtils.SetButtonTitle(this._mainMenuButton, "MAINMENU");
       this._mainMenuButton.gameObject.transform.parent = transform;
       this._mainMenuButton.OnButtonClick = delegate (Button who) {
