@@ -36,9 +36,9 @@ public class PackItem : Button
 		Button packbutton = gameObject.GetComponent<Button>();
 		if (ID != -1) {
 			title.Text = DataManager.Instance.GetPackTitle(ID);
-			List<int> l = DataManager.Instance.PackQuoteIDs(ID);
-			int count = l.Count;
-			int guessedcount = WTQPlayer.Instance.GetSolvedCount(l);
+			List<int> quoteIDs = DataManager.Instance.PackQuoteIDs(ID);
+			int count = quoteIDs.Count;
+			int guessedcount = WTQPlayer.Instance.GetSolvedCount(quoteIDs);
 			if (guessedcount == count) {
 				guessed.Text = count.ToString();
 				title.color = guessed.color = Styles.Instance.ColorByKey("colorSolvedPackTitle");
