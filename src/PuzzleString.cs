@@ -209,7 +209,7 @@ public class PuzzleString : Control {
     int _rowLength = rowLength;
     int count = 0;
     int ind = 0;
-    int recursivecount = -1;
+    int charIndex = -1;
     int extralength = 0;
     while (ind < words.Length) {
 
@@ -217,11 +217,11 @@ public class PuzzleString : Control {
       for (int j = 0; j < between[ind]; j++) {
         // A newline in the gap ends the current line and carries the gap characters with it, so
         // glyph indices stay aligned with the string.
-        if (m_quote[recursivecount + j + 1].Equals('\n')) {
+        if (m_quote[charIndex + j + 1].Equals('\n')) {
           extralength = between[ind];
           between[ind] = 0;
           count += extralength;
-          recursivecount += extralength;
+          charIndex += extralength;
           linelength.Add(count);
           count = 0;
         }
@@ -235,17 +235,17 @@ public class PuzzleString : Control {
       // lines with its letters until the rest fits.
       if (count + wl <= _rowLength) { //fits to current line
         count += wl;
-        recursivecount += wl;
+        charIndex += wl;
         ind++;
       } else if (count == 0 && between[ind] == 0) { //longer than a line
         wordLength[ind] -= _rowLength;
-        recursivecount += _rowLength;
+        charIndex += _rowLength;
         linelength.Add(_rowLength);
       } else { //overflow
         extralength = between[ind];
         between[ind] = 0;
         count += extralength;
-        recursivecount += extralength;
+        charIndex += extralength;
         linelength.Add(count);
         count = 0;
       }
@@ -255,12 +255,12 @@ public class PuzzleString : Control {
     #endregion
 
     // now actually set letter positions
-    recursivecount = 0;
+    charIndex = 0;
     for (int i = 0; i < linelength.Count; i++) {
       for (int j = 0; j < linelength[i]; j++) {
-        glyphs[recursivecount].GetComponent<Control>().BorderMin.x = j * _elementWidth;
-        glyphs[recursivecount].GetComponent<Control>().BorderMax.y = i * _elementHeight;
-        recursivecount++;
+        glyphs[charIndex].GetComponent<Control>().BorderMin.x = j * _elementWidth;
+        glyphs[charIndex].GetComponent<Control>().BorderMax.y = i * _elementHeight;
+        charIndex++;
       }
     }
 
@@ -268,9 +268,9 @@ public class PuzzleString : Control {
     if (m_origin != null) {
       // The author is right-aligned on the last row, colLength - 1.
       for (int j = rowLength - m_origin.Length; j < rowLength; j++) {
-        glyphs[recursivecount].GetComponent<Control>().BorderMin.x = j * _elementWidth;
-        glyphs[recursivecount].GetComponent<Control>().BorderMax.y = (colLength - 1) * _elementHeight;
-        recursivecount++;
+        glyphs[charIndex].GetComponent<Control>().BorderMin.x = j * _elementWidth;
+        glyphs[charIndex].GetComponent<Control>().BorderMax.y = (colLength - 1) * _elementHeight;
+        charIndex++;
       }
     }
 
