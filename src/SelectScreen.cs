@@ -27,24 +27,24 @@ public class SelectScreen : Control
 	public override void Awake ()
 	{
 		base.Awake ();
-		GameObject gameObject = UnityEngine.Object.Instantiate (Resources.Load ("Prefabs/BackButton")) as GameObject;
-		this._backButton = gameObject.GetComponent<Button> ();
+		GameObject backButtonObject = UnityEngine.Object.Instantiate (Resources.Load ("Prefabs/BackButton")) as GameObject;
+		this._backButton = backButtonObject.GetComponent<Button> ();
 		this._backButton.gameObject.transform.parent = base.transform;
 		WTQUtils.SetButtonTitle (this._backButton, "BACK");
 		this._backButton.OnButtonClick = delegate(Button who) {
 			SoundManager.Instance.PlaySimpleButton ();
 			this.BackScreenFunction ();
 		};
-		GameObject original = WTQUtils.CreateTemplate ("Title");
-		this.title = (UnityEngine.Object.Instantiate (original) as GameObject).GetComponent<SpriteText> ();
+		GameObject titleTemplate = WTQUtils.CreateTemplate ("Title");
+		this.title = (UnityEngine.Object.Instantiate (titleTemplate) as GameObject).GetComponent<SpriteText> ();
 		this.title.gameObject.transform.parent = base.transform;
 		// Added after the button delegate, so a click runs every handler attached to
 		// BackScreenFunction, including this default pop.
 		this.BackScreenFunction += delegate {
 			Interface.PopScreen ();
 		};
-		GameObject gameObject2 = new GameObject ();
-		this._pageScroller = gameObject2.AddComponent<PageScroller> ();
+		GameObject pageScrollerObject = new GameObject ();
+		this._pageScroller = pageScrollerObject.AddComponent<PageScroller> ();
 		this._pageScroller.Anchor = new anchor[] {
 			anchor.BOTH_SIDE,
 			anchor.BOTH_SIDE
