@@ -28,12 +28,12 @@ public class ShopPanel : Page
 	/// </summary>
 	public override void Awake ()
 	{
-		GameObject original = WTQUtils.CreateTemplate ("Title");
-		this.title = (UnityEngine.Object.Instantiate (original) as GameObject).GetComponent<SpriteText> ();
+		GameObject titleTemplate = WTQUtils.CreateTemplate ("Title");
+		this.title = (UnityEngine.Object.Instantiate (titleTemplate) as GameObject).GetComponent<SpriteText> ();
 		this.title.gameObject.transform.parent = base.transform;
 		this.title.Text = Localization.Localize ("SHOP");
-		GameObject gameObject = UnityEngine.Object.Instantiate (Resources.Load ("Prefabs/BackButton")) as GameObject;
-		this._shopBackButton = gameObject.GetComponent<Button> ();
+		GameObject backButtonObject = UnityEngine.Object.Instantiate (Resources.Load ("Prefabs/BackButton")) as GameObject;
+		this._shopBackButton = backButtonObject.GetComponent<Button> ();
 		this._shopBackButton.gameObject.transform.parent = base.transform;
 		WTQUtils.SetButtonTitle (this._shopBackButton, "BACK");
 		this._shopBackButton.OnButtonClick = delegate(Button who) {
@@ -43,21 +43,21 @@ public class ShopPanel : Page
 			this.items = new List<GameObject> ();
 		}
 		this.packs.Clear ();
-		GameObject original2 = WTQUtils.CreateTemplate ("StoreItem");
-		base.itemSize = original2.GetComponent<Button> ().DesignSize;
+		GameObject storeItemTemplate = WTQUtils.CreateTemplate ("StoreItem");
+		base.itemSize = storeItemTemplate.GetComponent<Button> ().DesignSize;
 		this.itemBorderSize = new Vector2 (8f, 8f);
 		// Shrinks the template size by the border on both sides, e.g. a 200x200 design becomes
 		// 184x184 with 8px borders.
 		base.itemSize -= 2f * this.itemBorderSize;
 		// Pack order matches DataManager.packGold indices used in BuildButtons and
 		// OnEnableImplEvrerel.
-		this.packs.Add (this.PrepareStoreItem ("pack1", "CoinImage3", original2));
-		this.packs.Add (this.PrepareStoreItem ("pack2", "CoinImage5", original2));
-		this.packs.Add (this.PrepareStoreItem ("pack3", "CoinImage7", original2));
-		this.offerwallButton = this.PrepareStoreItem ("offerwall", "CoinImageFree", original2);
-		this.videoButton = this.PrepareStoreItem ("video", "CoinImageVideo", original2);
-		this.rateButton = this.PrepareStoreItem ("rate", "CoinImageRate", original2);
-		this.shareButton = this.PrepareStoreItem ("share", "CoinImageShare", original2);
+		this.packs.Add (this.PrepareStoreItem ("pack1", "CoinImage3", storeItemTemplate));
+		this.packs.Add (this.PrepareStoreItem ("pack2", "CoinImage5", storeItemTemplate));
+		this.packs.Add (this.PrepareStoreItem ("pack3", "CoinImage7", storeItemTemplate));
+		this.offerwallButton = this.PrepareStoreItem ("offerwall", "CoinImageFree", storeItemTemplate);
+		this.videoButton = this.PrepareStoreItem ("video", "CoinImageVideo", storeItemTemplate);
+		this.rateButton = this.PrepareStoreItem ("rate", "CoinImageRate", storeItemTemplate);
+		this.shareButton = this.PrepareStoreItem ("share", "CoinImageShare", storeItemTemplate);
 		// The share item is built but taken out of the layout and hidden, so it holds no grid
 		// cell.
 		this.items.Remove (this.shareButton.gameObject);
@@ -91,21 +91,21 @@ public class ShopPanel : Page
 	/// </summary>
 	private StoreItemButton PrepareStoreItem (string itemIdentifier, string imageIdentifier, GameObject storeItemTemplate)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate (storeItemTemplate) as GameObject;
-		StoreItemButton component = gameObject.GetComponent<StoreItemButton> ();
-		GameObject gameObject2 = UnityEngine.Object.Instantiate (WTQUtils.CreateTemplate ("StoreImage/" + imageIdentifier)) as GameObject;
-		gameObject2.transform.parent = component.transform;
-		gameObject2.name = "activeimage";
-		GameObject gameObject3 = WTQUtils.CreateTemplate ("StoreImage/" + imageIdentifier + "Inactive");
-		if (gameObject3 != null) {
-			GameObject gameObject4 = UnityEngine.Object.Instantiate (gameObject3) as GameObject;
-			gameObject4.transform.parent = component.transform;
-			gameObject4.name = "inactiveimage";
+		GameObject itemObject = UnityEngine.Object.Instantiate (storeItemTemplate) as GameObject;
+		StoreItemButton item = itemObject.GetComponent<StoreItemButton> ();
+		GameObject activeImage = UnityEngine.Object.Instantiate (WTQUtils.CreateTemplate ("StoreImage/" + imageIdentifier)) as GameObject;
+		activeImage.transform.parent = item.transform;
+		activeImage.name = "activeimage";
+		GameObject inactiveImageTemplate = WTQUtils.CreateTemplate ("StoreImage/" + imageIdentifier + "Inactive");
+		if (inactiveImageTemplate != null) {
+			GameObject inactiveImage = UnityEngine.Object.Instantiate (inactiveImageTemplate) as GameObject;
+			inactiveImage.transform.parent = item.transform;
+			inactiveImage.name = "inactiveimage";
 		}
-		component.gameObject.name = itemIdentifier;
-		component.gameObject.transform.parent = base.transform;
-		this.items.Add (component.gameObject);
-		return component;
+		item.gameObject.name = itemIdentifier;
+		item.gameObject.transform.parent = base.transform;
+		this.items.Add (item.gameObject);
+		return item;
 	}
 
 	private void BuildButtons ()
