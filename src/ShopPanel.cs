@@ -78,8 +78,8 @@ public class ShopPanel : Page
 		base.countY = 2;
 		// Width is columns times item size plus one border between and around each, e.g. 3*184 +
 		// 4*8 = 584.
-		base.totalSize.x = (float)base.countX * this.itemSize.x + (float)(base.countX + 1) * this.itemBorderSize.x;
-		base.totalSize.y = (float)base.countY * this.itemSize.y + (float)(base.countY + 1) * this.itemBorderSize.y;
+		base.totalSize.x = base.countX * this.itemSize.x + (base.countX + 1) * this.itemBorderSize.x;
+		base.totalSize.y = base.countY * this.itemSize.y + (base.countY + 1) * this.itemBorderSize.y;
 		base.Awake ();
 		base.SetActive (false);
 		this.UpdateScale ();
