@@ -79,12 +79,12 @@ public class SelectScreen : Control
 	/// </summary>
 	public override void OnEnableImplEvrerel ()
 	{
-		HardwareInputManager.BackPressed += new HardwareInputManager.EventHardwareInputManagerHandler (this.BackHandler);
+		HardwareInputManager.BackPressed += this.BackHandler;
 	}
 
 	public override void OnDisableImplEvrerel ()
 	{
-		HardwareInputManager.BackPressed -= new HardwareInputManager.EventHardwareInputManagerHandler (this.BackHandler);
+		HardwareInputManager.BackPressed -= this.BackHandler;
 	}
 
 	private void BackHandler ()

@@ -199,13 +199,13 @@ public class ShopPanel : Page
 		this.rateButton.coins.Text = DataManager.rateGold.ToString ();
 		this.videoButton.coins.Text = DataManager.videoGold.ToString ();
 		base.showAnimation.StartAnimation (1f, 0f, Curve.NonLinear, 1f);
-		HardwareInputManager.BackPressed += new HardwareInputManager.EventHardwareInputManagerHandler (this.BackHandler);
+		HardwareInputManager.BackPressed += this.BackHandler;
 	}
 
 	public override void OnDisableImplEvrerel ()
 	{
 		base.OnDisableImplEvrerel ();
-		HardwareInputManager.BackPressed -= new HardwareInputManager.EventHardwareInputManagerHandler (this.BackHandler);
+		HardwareInputManager.BackPressed -= this.BackHandler;
 	}
 
 	private void BackHandler ()
