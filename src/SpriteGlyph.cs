@@ -40,9 +40,9 @@ public class SpriteGlyph : Sprite
 			this._text = value;
 			// Atlas cell (column, row) times cell size gives the UV offset, e.g. column 2, row 1
 			// with 1/32 width gives left 2/32.
-			Vector2 vector = this.CalculatePosition (this._text);
-			this.uv_top = vector.y * this.uv_height;
-			this.uv_left = vector.x * this.uv_width;
+			Vector2 cell = this.CalculatePosition (this._text);
+			this.uv_top = cell.y * this.uv_height;
+			this.uv_left = cell.x * this.uv_width;
 			this.UpdateMesh ();
 		}
 	}
@@ -50,10 +50,10 @@ public class SpriteGlyph : Sprite
 	private Vector2 CalculatePosition (char symbol)
 	{
 		for (int i = 0; i < SpriteGlyph.symbolsInTexture.Count; i++) {
-			string text = SpriteGlyph.symbolsInTexture [i];
-			int num = text.IndexOf (symbol);
-			if (num != -1) {
-				return new Vector2 ((float)num, (float)i);
+			string row = SpriteGlyph.symbolsInTexture [i];
+			int column = row.IndexOf (symbol);
+			if (column != -1) {
+				return new Vector2 (column, i);
 			}
 		}
 		Debug.LogError ("Symbol not found: " + symbol);
