@@ -89,8 +89,8 @@ public class TutorialLayer : Control {
 
 		if (tutorial.state == CommandState.CommandWait && tutorial.GetObjectName() != string.Empty) {
 			GameObject target = GameObject.Find(tutorial.GetObjectName());
-			Control pt = target == null ? null : target.GetComponent<Control>();
-			if (pt != null) {
+			Control targetControl = target == null ? null : target.GetComponent<Control>();
+			if (targetControl != null) {
 				if (SmoothDamp(
 					ref arrowAddDelta,
 					arrowAddDeltaTarget,
@@ -101,9 +101,9 @@ public class TutorialLayer : Control {
 				}
 
 				float arrowHeight = vArrow.DesignSize.y;
-				float setHeight = pt.get_size(false).y;
+				float setHeight = targetControl.get_size(false).y;
 
-				Vector3 arrowSetTo = pt.get_position() / pt.PixelScale;
+				Vector3 arrowSetTo = targetControl.get_position() / targetControl.PixelScale;
 				Debug.Log("Point: " + arrowSetTo);
 
 				vArrow.BorderMin.x = arrowSetTo.x - vArrow.DesignSize.x / 2f + Screen.width / (2f * PixelScale);
