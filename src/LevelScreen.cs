@@ -6,8 +6,7 @@ public class LevelScreen : SelectScreen
 	public override void OnEnableImplEvrerel() {
 		Application.targetFrameRate = 40;
 		Interface.state = Interface.ViewState.LevelMenu;
-		// The item count must be set before FixUpdate and the base call, which build the level
-		// list from it.
+		// The item count must be set before FixUpdate, which builds the level list from it.
 		itemsCount = DataManager.Instance.PackQuoteIDs(GameManager.currentPack).Count;
 		FixUpdate(DataManager.Instance.GetPackTitle(GameManager.currentPack));
 		base.OnEnableImplEvrerel();

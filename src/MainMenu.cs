@@ -79,8 +79,8 @@ public class MainMenu : ScreenPanel {
 				Social.ShowAchievementsUI();
 		} else 
 		if (button == _multiPlayerButton) {
-			// Without a game-centre login, multiplayer opens the sign-in flow and stays on this
-			// screen.
+			// Without a game-centre login, multiplayer only calls GameCenterManager.OpenApp (which
+			// just logs on Android) and stays on this screen.
 			if (!WTQPlayer.Instance.GCLoggedIn) {
 				GameCenterManager.Instance.OpenApp();
 				return;

@@ -134,8 +134,8 @@ public class Page : Control {
   }
 
   protected virtual void UpdateAnimation(float value) {
-    // Scaled by the row count so that each row starts 0.5 later; the last row only reaches full
-    // alpha when value is 1.
+    // Scaled by the row count; each row starts 0.5 scaled units after the one above, so with 4
+    // rows the last row is fully shown at value 0.625.
     value *= countY;
     if (items == null) {
       return;

@@ -109,8 +109,8 @@ public class PageScroller : Control {
       animationPosition = pageAnimation.Current;
     }
 
-    // page slides left as the position goes from 0 toward the target, which is ±1; page2 starts
-    // one page width away on the matching side.
+    // page slides out (left for the next page, right for the previous) as the position goes from
+    // 0 toward the target, which is ±1; page2 starts one page width away on the matching side.
     page.BorderMin.x = -(page.DesignSize.x * animationPosition);
     page2.BorderMin.x = (page2.DesignSize.x * (animationTarget - animationPosition));
     _nextButton.BorderMax.x = page.ContentBorderInPixels.x / PixelScale - _nextButton.DesignSize.x;

@@ -48,7 +48,7 @@ public class PauseScreen : ScreenPanel {
   }
 
   public override void OnEnableImplEvrerel() {
-    // Lowers the frame rate while paused.
+    // The same 40 frames a second that every screen sets.
     Application.targetFrameRate = 40;
     Interface.state = Interface.ViewState.PauseMenu;
     base.OnEnableImplEvrerel();
