@@ -53,13 +53,13 @@ public class MainMenu : ScreenPanel {
 	
 	private Button CreateButton(GameObject buttonTemplate, string caption)
 	{
-		Button singlePlayerButton = (Instantiate(buttonTemplate) as GameObject).GetComponent<Button>();
-		WTQUtils.SetButtonTitle(singlePlayerButton, caption);
-		singlePlayerButton.OnButtonClick += OnButtonClick;
-		singlePlayerButton.transform.parent = transform; // add child
-		singlePlayerButton.alpha = 0;
-		singlePlayerButton.Layout(this);
-		return singlePlayerButton;
+		Button button = (Instantiate(buttonTemplate) as GameObject).GetComponent<Button>();
+		WTQUtils.SetButtonTitle(button, caption);
+		button.OnButtonClick += OnButtonClick;
+		button.transform.parent = transform; // add child
+		button.alpha = 0;
+		button.Layout(this);
+		return button;
 	}
 	
 	private void OnButtonClick(Button button)
@@ -79,8 +79,8 @@ public class MainMenu : ScreenPanel {
 				Social.ShowAchievementsUI();
 		} else 
 		if (button == _multiPlayerButton) {
-			// Without a game-centre login, multiplayer opens the sign-in flow and stays on this
-			// screen.
+			// Without a game-centre login, multiplayer only calls GameCenterManager.OpenApp (which
+			// just logs on Android) and stays on this screen.
 			if (!WTQPlayer.Instance.GCLoggedIn) {
 				GameCenterManager.Instance.OpenApp();
 				return;
