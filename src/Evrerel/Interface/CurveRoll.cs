@@ -123,9 +123,9 @@ namespace Evrerel.Interface {
         public override void OnMove(Vector2 pos, Vector2 deltaPos) {
 			// Progress of the previous and current pointer positions; the difference times
 			// VisibleCount is the move in items.
-			float curPos = NearestProgress(pos - deltaPos);
-            float lastPos = NearestProgress(pos);
-            float deltaIndex = (curPos - lastPos) * VisibleCount;
+			float lastPos = NearestProgress(pos - deltaPos);
+            float curPos = NearestProgress(pos);
+            float deltaIndex = (lastPos - curPos) * VisibleCount;
             scrollPosition += deltaIndex;
             // Speed is only updated on a real move so a still frame keeps the last drag speed for
             // the release.
@@ -143,10 +143,10 @@ namespace Evrerel.Interface {
 		}
 
         public override void OnSlide(Vector2 pos, Vector2 deltaPos, float deltaTime) {
-            float curPos = NearestProgress(pos - deltaPos);
-            float lastPos = NearestProgress(pos);
-            if (curPos != lastPos && deltaTime != 0)
-                scrollSpeed = (curPos - lastPos) * VisibleCount / deltaTime;
+            float lastPos = NearestProgress(pos - deltaPos);
+            float curPos = NearestProgress(pos);
+            if (lastPos != curPos && deltaTime != 0)
+                scrollSpeed = (lastPos - curPos) * VisibleCount / deltaTime;
 			// Overwrites the speed just set with one that lands exactly on TargetPos, making every
 			// release snap onto an item.
 			scrollSpeed = (TargetPos() - scrollPosition) * scrollFriction;
