@@ -198,21 +198,21 @@ namespace Evrerel
             // Messages are whitespace-separated integers, and Convert.ToInt16 throws for values
             // outside -32768..32767.
             string[] args = msg.Split();
-            int loaded = Convert.ToInt16(args[0]);
-            QLoader.OnTextureLoadedStatic(loaded != 0);
+            int sync = Convert.ToInt16(args[0]);
+            QLoader.OnTextureLoadedStatic(sync != 0);
 		}
 
         public void ReadTextureDataCallback(string msg)
         {
             string[] args = msg.Split();
-            int processID = Convert.ToInt32(args[0]);
-            int offset = Convert.ToInt32(args[1]);
-            int length = Convert.ToInt32(args[2]);
-            int readed = Convert.ToInt32(args[3]);
+            int width = Convert.ToInt32(args[0]);
+            int height = Convert.ToInt32(args[1]);
+            int alpha = Convert.ToInt32(args[2]);
+            int status = Convert.ToInt32(args[3]);
 
             // Data is passed on only when the fourth field is zero.
-            if (readed == 0)
-                QLoader.OnDataLoadedStatic(processID, offset, length);
+            if (status == 0)
+                QLoader.OnDataLoadedStatic(width, height, alpha);
         }
     }
 }
