@@ -249,7 +249,7 @@ namespace Evrerel
 				break;
 			}	
 			
-			Texture2D t = (Texture2D)new Texture2D(width, height, textureFormat, mipmap);	
+			Texture2D t = new Texture2D(width, height, textureFormat, mipmap);	
 			t.filterMode = FilterMode.Bilinear;
 			t.GetNativeTexturePtr(); // make sure your created texture object is exist in Graphics Card memory
 										  // if not the texture will be loaded into Graphics Card memory the first time it is applied to the object.  
