@@ -14,7 +14,7 @@ namespace Evrerel
         /// </summary>
         public static void EnsureDispatcher()
         {
-            if (null == instance && null == instance)
+            if (null == instance)
             {
                 instance = new GameObject("[Dispatcher]")
                 {
