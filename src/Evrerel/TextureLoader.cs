@@ -140,7 +140,7 @@ namespace Evrerel
 				yield return request;
 				// The bundle is not unloaded here. It is handed to the caller along with the
 				// texture.
-				complete (request.asset as Texture2D, bundle);;
+				complete (request.asset as Texture2D, bundle);
 			} else {
 				complete (null, null);
 			}
