@@ -47,7 +47,7 @@ namespace Evrerel
 		/// <param name="model">Model.</param>
 		private static bool IsAtLeast (string model)
 		{
-			// Plain ordinal string order, so "iPhone10,1" sorts before "iPhone3,1".
+			// Plain culture-aware string order, not numeric, so "iPhone10,1" sorts before "iPhone3,1".
 			return Model.CompareTo(model) >= 0;
 		}
 		
