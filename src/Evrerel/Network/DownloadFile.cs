@@ -12,8 +12,8 @@ namespace Evrerel.Network
 	/// path only when complete (Content-Length, when sent, matches the bytes read), so a broken
 	/// download never replaces a good file. The callback is queued on Dispatcher, so it runs on the
 	/// main thread in a later frame: every caller runs EnsureDispatcher first, and the callers'
-	/// callbacks reach the engine (quotes reload -> multiplayer screen). What the callers' last
-	/// argument chose is not known from them; it is taken and not used.
+	/// callbacks reach the engine (quotes reload -> multiplayer screen). The last argument of
+	/// LoadWithDate and LoadWithCheck is taken and not used.
 	/// </summary>
 	public static class DownloadFile
 	{
