@@ -63,7 +63,7 @@ namespace Evrerel.Interface
 		}
 
 		/// <summary>
-		/// Keeps the texts clear of Left and of an active Right.
+		/// Keeps the texts clear of Left and Right while they are active.
 		/// </summary>
 		public void UpdateBorders()
 		{
