@@ -7,8 +7,9 @@ using System.Linq;
 namespace Evrerel.SQLite
 {
   /// <summary>
-  /// Wraps a sqlite-net table query. Every operator returns a new wrapper around the library's
-  /// result, so queries chain without exposing library types.
+  /// Wraps a sqlite-net table query. Each operator returns a new wrapper around the library's
+  /// result (Join and Select an in-memory query over the rows read), so queries chain without
+  /// exposing library types.
   /// </summary>
   internal class TableQuery<T> : global::SQLite.BaseTableQuery, ITableQuery<T>
   {
