@@ -283,12 +283,12 @@ public class GameCenterManager : RealTimeMultiplayerListener
             // a sent 1 is handled as 4. Other codes pass through unchanged.
             switch (game_state_code)
             {
-                case 1: game_state_code = 4; break; //WIN_LOSE;
-                case 2: game_state_code = 5; break;//LOSE_WIN;
-                case 3: game_state_code = 6; break;//BOTH_LOSE
-                case 4: game_state_code = 1; break;//LOSE_LOSE;
-                case 5: game_state_code = 2; break;//LEADS_AND_LEAVES
-                case 6: game_state_code = 3; break;//PLAYER_QUIT
+                case (int)MLPGameState.WinBySolve: game_state_code = (int)MLPGameState.LoseBySolve; break;
+                case (int)MLPGameState.WinByResigned: game_state_code = (int)MLPGameState.LoseByResigned; break;
+                case (int)MLPGameState.WinByDisconnected: game_state_code = (int)MLPGameState.LoseByDisconnected; break;
+                case (int)MLPGameState.LoseBySolve: game_state_code = (int)MLPGameState.WinBySolve; break;
+                case (int)MLPGameState.LoseByResigned: game_state_code = (int)MLPGameState.WinByResigned; break;
+                case (int)MLPGameState.LoseByDisconnected: game_state_code = (int)MLPGameState.WinByDisconnected; break;
             }
 
             GameManager.Instance.MLPGameFinishedCallback(game_state_code);
