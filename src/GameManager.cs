@@ -173,7 +173,7 @@ public sealed class GameManager {
     {
         Debug.Log("GameOver with state: " + gameOverState);
         GameCenterManager.Instance.SendMessageWithDictionary(new Dictionary<string, object>() {
-			{ "type", (int)PacketType.PacketGameFinished },
+			{ "type", PacketType.PacketGameFinished },
 			{ "game_state_code", gameOverState }
 		});
         GameCenterManager.Instance.LeaveMultiplayer();
@@ -184,7 +184,7 @@ public sealed class GameManager {
     {
         Debug.Log("ResponceHint: " + quoteString + " / " + originString);
         GameCenterManager.Instance.SendMessageWithDictionary(new Dictionary<string, object>() {
-			{ "type", (int)PacketType.PacketHintResponce },
+			{ "type", PacketType.PacketHintResponce },
 			{ "hintstring", quoteString },
 			{ "hintoriginstring", originString }
 		});
@@ -367,7 +367,7 @@ public sealed class GameManager {
         gameState.IsHintState = 0;
         UnityEngine.Debug.Log("Close hint");
         GameCenterManager.Instance.SendMessageWithDictionary(new Dictionary<string, object>() {
-			{ "type", (int)PacketType.PacketHintClose }
+			{ "type", PacketType.PacketHintClose }
 		});
 
     }
