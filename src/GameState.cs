@@ -141,7 +141,7 @@ public class GameState
                         // the alphabet length runs past the letters array.
                         char ch = letters[i];
                         substitutes[ch] = reader.ReadChar();
-                        glyphStates[ch] = (Glyph.GlyphState)(int)reader.ReadInt16();
+                        glyphStates[ch] = (Glyph.GlyphState)reader.ReadInt16();
                     }
                 }
                 else
@@ -157,7 +157,7 @@ public class GameState
                     for( int i = 0; i < countSubs; ++i )
                     {
                         char key = reader.ReadChar();
-                        glyphStates[key] = (Glyph.GlyphState)(int)reader.ReadInt16();
+                        glyphStates[key] = (Glyph.GlyphState)reader.ReadInt16();
                     }
                 }
 
@@ -252,7 +252,7 @@ public class GameState
                 {
                     writer.Write( substitutes[key] );
                     // Every substitute key needs a glyphStates entry or this lookup throws.
-                    writer.Write( (short)(int)glyphStates[key] );
+                    writer.Write( (short)glyphStates[key] );
                 }
             }
             else
@@ -268,7 +268,7 @@ public class GameState
                 foreach( char key in glyphStates.Keys )
                 {
                     writer.Write( key );
-                    writer.Write( (short)(int)glyphStates[key] );
+                    writer.Write( (short)glyphStates[key] );
                 }
             }
 
@@ -609,7 +609,7 @@ public class GameState
         {
             // Treats subs as a lowercase mapping for keys starting at 'A': subtracting 32 turns
             // ASCII lowercase into uppercase.
-            substitutes[(char)((char)65+i)] = (char)(subs[i]-32);
+            substitutes[(char)('A'+i)] = (char)(subs[i]-32);
         }
         _gameStateWasModified = true;
     }
@@ -802,7 +802,7 @@ public class GameState
         if( hintKind != 3 )
         {
             int powHints = Math.Min( 5, m_hints[hintKind-1] );
-            mult = Math.Pow( DataManager.priceMultiplier, (double)(powHints) );
+            mult = Math.Pow( DataManager.priceMultiplier, powHints );
         }
         return (int)(DataManager.hintBasePrice[hintKind-1]*mult);
     }
