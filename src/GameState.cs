@@ -82,30 +82,30 @@ public class GameState
         // quoteLang reads Quote, so m_quote must be set before this line.
         Alphabet alphabet = new Alphabet( quoteLang );
 
-        char[] list = alphabet.letters;
-        int[] arr = new int[ list.Length ];
-        for( int i = 0; i < arr.Length; ++i )
+        char[] letters = alphabet.letters;
+        int[] permutation = new int[ letters.Length ];
+        for( int i = 0; i < permutation.Length; ++i )
         {
-            arr[i] = i;
+            permutation[i] = i;
         }
 
         // 200 random pair swaps of the index table; i1 may equal i2, which leaves the table
         // unchanged, and some letters can end up mapped to themselves.
         for( int i = 0; i < 200; ++i )
         {
-            int i1 = rnd.Next( list.Length );
-            int i2 = rnd.Next( list.Length );
-            int c = arr[i1];
-            arr[i1] = arr[i2];
-            arr[i2] = c;
+            int i1 = rnd.Next( letters.Length );
+            int i2 = rnd.Next( letters.Length );
+            int c = permutation[i1];
+            permutation[i1] = permutation[i2];
+            permutation[i2] = c;
         }
 
-        for( int i = 0; i < list.Length; ++i )
+        for( int i = 0; i < letters.Length; ++i )
         {
-            // arr is a permutation, so each letter appears exactly once as a value and the mapping
+            // Each index occurs once in permutation, so each letter appears once as a value and the mapping
             // stays one-to-one.
-            substitutes[ list[i] ] = list[arr[i]];
-            glyphStates[ list[i] ] = Glyph.GlyphState.Default;
+            substitutes[ letters[i] ] = letters[permutation[i]];
+            glyphStates[ letters[i] ] = Glyph.GlyphState.Default;
         }
         _gameStateWasModified = true;
     }
@@ -306,10 +306,10 @@ public class GameState
             glyphStates = new Dictionary<char, Glyph.GlyphState>();
             substitutes = new Dictionary<char, char>();
 
-            char[] cc = new Alphabet( quoteLang ).letters;
-            for( int i=0, l=cc.Length; i<l; ++i )
+            char[] letters = new Alphabet( quoteLang ).letters;
+            for( int i=0, l=letters.Length; i<l; ++i )
             {
-                char c = cc[i];
+                char c = letters[i];
                 substitutes[ c ] = c;
                 glyphStates[ c ] = Glyph.GlyphState.Solved;
             }
