@@ -364,11 +364,10 @@ public class StoreProvider
 		{
 			if (indexPathToChildrenIndeces.ContainsKey(se.entryIndex))
 			{
-				foreach (int parentIndex in indexPathToChildrenIndeces[se.entryIndex])
+				foreach (int childIndex in indexPathToChildrenIndeces[se.entryIndex])
 				{
-					// Despite the loop variable's name, these are the child indices of se.
-					se.AddChild(storeEntries[parentIndex]);
-					storeEntries[parentIndex].Parent = se;
+					se.AddChild(storeEntries[childIndex]);
+					storeEntries[childIndex].Parent = se;
 				}
 			}
 		}
@@ -431,9 +430,9 @@ public class StoreProvider
 				var items = tab["items"] as List<object>;
 				foreach (string itemID in items)
 				{
-					int ii = GetEntryIndexByInAppID(itemID);
+					int index = GetEntryIndexByInAppID(itemID);
 
-					if (ii == -1)
+					if (index == -1)
 					{
 						Debug.LogError("Not found item id = " + itemID + " for tab " + title);
 					}
@@ -441,10 +440,10 @@ public class StoreProvider
 					{
 						// Hidden items are left out of tab lists. A hidden item also keeps
 						// tabIndex -1, because LoadStorePrefs resets it.
-						if (!storeEntries[ii].Hidden)
+						if (!storeEntries[index].Hidden)
 						{
-							tabItems[tabIndex].Add(ii);
-							storeEntries[ii].tabIndex = tabIndex;
+							tabItems[tabIndex].Add(index);
+							storeEntries[index].tabIndex = tabIndex;
 						}
 					}
 				}
@@ -818,8 +817,8 @@ public class StoreProvider
 	/// </summary>
 	public void AddStoreEntry(IDictionary json, int tabIndex)
 	{
-		var child = json["children"] as List<object>;
-		int childCount = child == null ? 0 : child.Count;
+		var children = json["children"] as List<object>;
+		int childCount = children == null ? 0 : children.Count;
 
 		StoreEntry new_se = new StoreEntry(json);
 		new_se.tabIndex = tabIndex;
@@ -868,9 +867,9 @@ public class StoreProvider
 		
 		List<int> childIndeces = new List<int>(childCount);
 
-		if (child != null)
+		if (children != null)
 		{
-			foreach (string c in child)
+			foreach (string c in children)
 			{
 				int cindex = -1;
 				for (int i = 0; i < storeEntries.Count && cindex == -1; ++i)
