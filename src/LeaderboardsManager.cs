@@ -10,10 +10,10 @@ public class LeaderboardsManager
 {
 	#region Leaderboards
 	/// <summary>
-	/// Holds leaderboard ids despite its name. Only the keys listed here are translated, and others
-	/// pass through unchanged.
+	/// Maps the game's own leaderboard keys to Play Games ids. Only the keys listed here are
+	/// translated, and others pass through unchanged.
 	/// </summary>
-	static Dictionary<string, string> achievementsAndroid = new Dictionary<string, string>(){
+	static Dictionary<string, string> leaderboardsAndroid = new Dictionary<string, string>(){
 		{"WTQ.LeaderboardInt2", "LEADERBOARD_ID_2"},
 		{"WTQ.LeaderboardInt3", "LEADERBOARD_ID_3"},
 		{"WTQ.LeaderboardInt4", "LEADERBOARD_ID_4"},
@@ -21,9 +21,9 @@ public class LeaderboardsManager
 	
 	public static void SubmitLeaderboard(string leaderboardID, int score)
 	{
-		if (Application.platform == RuntimePlatform.Android && achievementsAndroid.ContainsKey(leaderboardID))
+		if (Application.platform == RuntimePlatform.Android && leaderboardsAndroid.ContainsKey(leaderboardID))
 		{
-			leaderboardID = achievementsAndroid[leaderboardID];
+			leaderboardID = leaderboardsAndroid[leaderboardID];
 		}
 
 		// The score is dropped when not logged in, and the report result is ignored.
