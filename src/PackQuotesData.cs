@@ -161,7 +161,7 @@ public class PackQuotesData {
             using (BinaryReader reader = new BinaryReader(m)) {
                 short ver = reader.ReadInt16();
                 // On an unknown version both maps are left unchanged.
-                if (ver != 1) {
+                if (ver != formatVersion) {
                     Debug.Log("Version error!");
                     return;
                 }
