@@ -68,19 +68,19 @@ public class PackQuotesData {
             if (WTQPlayer.Instance.LevelKeys == null) {
                 return;
             }
-            foreach (int levelKeys in WTQPlayer.Instance.LevelKeys) {
+            foreach (int levelKey in WTQPlayer.Instance.LevelKeys) {
                 // Integer division maps a level key to its pack. For example, 21005 / 1000 = 21,
                 // so key 21005 belongs to pack 21.
-                if ((levelKeys / 1000) != packID) continue;
-                if (WTQPlayer.Instance.GetQuoteState(levelKeys) == QuoteState.QuoteGuessed) {
-                    var gs = WTQPlayer.Instance.GetGameState(levelKeys);
-                    SolvedGameState stm;
-                    stm.gs = gs;
-                    stm.date = WTQPlayer.Instance.GetQuoteSolvedDateTime(levelKeys);
-                    solvedValue.Add(levelKeys, stm);
+                if ((levelKey / 1000) != packID) continue;
+                if (WTQPlayer.Instance.GetQuoteState(levelKey) == QuoteState.QuoteGuessed) {
+                    var gs = WTQPlayer.Instance.GetGameState(levelKey);
+                    SolvedGameState solved;
+                    solved.gs = gs;
+                    solved.date = WTQPlayer.Instance.GetQuoteSolvedDateTime(levelKey);
+                    solvedValue.Add(levelKey, solved);
                 }
-                if (WTQPlayer.Instance.GetQuoteState(levelKeys) == QuoteState.QuoteInProcess) {
-                    processValue.Add(levelKeys, WTQPlayer.Instance.GetGameState(levelKeys));
+                if (WTQPlayer.Instance.GetQuoteState(levelKey) == QuoteState.QuoteInProcess) {
+                    processValue.Add(levelKey, WTQPlayer.Instance.GetGameState(levelKey));
                 }
             }
             return;
@@ -88,10 +88,10 @@ public class PackQuotesData {
         foreach (int id in ids) {
             if (WTQPlayer.Instance.GetQuoteState(id) == QuoteState.QuoteGuessed) {
                 var gs = WTQPlayer.Instance.GetGameState(id);
-                SolvedGameState stm;
-                stm.gs = gs;
-                stm.date = WTQPlayer.Instance.GetQuoteSolvedDateTime(id);
-                solvedValue.Add(id, stm);
+                SolvedGameState solved;
+                solved.gs = gs;
+                solved.date = WTQPlayer.Instance.GetQuoteSolvedDateTime(id);
+                solvedValue.Add(id, solved);
             }
             if (WTQPlayer.Instance.GetQuoteState(id) == QuoteState.QuoteInProcess) {
                 processValue.Add(id, WTQPlayer.Instance.GetGameState(id));
@@ -104,11 +104,11 @@ public class PackQuotesData {
     }
 
     public void ToPlayer(int packID) {
-        foreach (int levelKeys in solvedValue.Keys) {
-            WTQPlayer.Instance.AddGameState(levelKeys, solvedValue[levelKeys].gs, solvedValue[levelKeys].date);
+        foreach (int levelKey in solvedValue.Keys) {
+            WTQPlayer.Instance.AddGameState(levelKey, solvedValue[levelKey].gs, solvedValue[levelKey].date);
         }
-        foreach (int levelKeys in processValue.Keys) {
-            WTQPlayer.Instance.AddGameState(levelKeys, processValue[levelKeys]);
+        foreach (int levelKey in processValue.Keys) {
+            WTQPlayer.Instance.AddGameState(levelKey, processValue[levelKey]);
         }
     }
 
@@ -167,15 +167,15 @@ public class PackQuotesData {
                 }
                 solvedValue.Clear();
                 processValue.Clear();
-                int stNum = reader.ReadInt32();
-                for (int i = 0; i < stNum; i++) {
+                int count = reader.ReadInt32();
+                for (int i = 0; i < count; i++) {
                     var gs = new GameState(reader, true);
                     // Keyed by the quoteID stored in the record, so duplicate ids in the data make
                     // Add throw.
                     processValue.Add(gs.quoteID, gs);
                 }
-                stNum = reader.ReadInt32();
-                for (int i = 0; i < stNum; i++) {
+                count = reader.ReadInt32();
+                for (int i = 0; i < count; i++) {
                     var gs = new GameState();
                     gs.ReadSolved(reader);
                     SolvedGameState p;
