@@ -75,9 +75,9 @@ public class CloudManager {
                 // The lambda captures the loop variable game; in C# 5 and later each iteration
                 // gets its own copy, so the log names the right file.
                 savedGameClient.OpenWithAutomaticConflictResolution(game.Filename, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseUnmerged, 
-                    (arg1, arg2) => {
-                        if( arg1 == SavedGameRequestStatus.Success) {
-                            LoadGameData(arg2);
+                    (openStatus, openedGame) => {
+                        if( openStatus == SavedGameRequestStatus.Success) {
+                            LoadGameData(openedGame);
                         }
                         else {
                             Debug.Log("Failed to read: " + game.Filename);
@@ -393,7 +393,7 @@ public class CloudManager {
         builder = builder.WithUpdatedPlayedTime(totalPlaytime).WithUpdatedDescription("Saved game at " + DateTime.Now);
         SavedGameMetadataUpdate updatedMetadata = builder.Build();
         
-        savedGameClient.CommitUpdate(game, updatedMetadata, savedData, ((SavedGameRequestStatus status, ISavedGameMetadata arg2) => {
+        savedGameClient.CommitUpdate(game, updatedMetadata, savedData, ((SavedGameRequestStatus status, ISavedGameMetadata savedGame) => {
             if( status == SavedGameRequestStatus.Success ) {
             }
             else {
