@@ -211,7 +211,7 @@ class Arabic
 
 
            System.Text.StringBuilder s = a;
-            // Characters written so far by ligatures. Every later write goes to i - alefs_count,
+            // Characters merged away so far by ligatures. Every later write goes to i - alefs_count,
             // which shifts the rest of the text left.
             int alefs_count = 0;
             for (int i = 0; i < s.Length; i++)

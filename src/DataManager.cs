@@ -113,8 +113,8 @@ public class DataManager
 	{
 		Dispatcher.EnsureDispatcher();
 		string tmp_path = Path.Combine(Application.persistentDataPath, "QuotesDownloaded.json");
-		// The callback runs on whatever thread DownloadFile uses; EnsureDispatcher is called first
-		// so the dispatcher exists before that point.
+		// The callback is queued on the dispatcher and runs on the main thread in a later frame;
+		// EnsureDispatcher is called first so the dispatcher exists by then.
 		DownloadFile.LoadWithDate(new Uri(WTQUtils.serverAddress + WTQUtils.QuotesFile), tmp_path, (DownloadFile.DownloadStatus status) =>
 		{
 			Debug.Log("QuotesJSON downloaded with status " + status);

@@ -29,7 +29,7 @@ public class WTQPlayer
     int m_MLPPlayed;
     int m_MLPWon;
     int m_MLPHints;
-    public Dictionary<string, Vector3> MLPForDevice = new Dictionary<string, Vector3>(); //X - played, Y - won, Z - hits
+    public Dictionary<string, Vector3> MLPForDevice = new Dictionary<string, Vector3>(); //X - played, Y - won, Z - hints
 
     //GameCenter
     public bool GCLoggedIn;
