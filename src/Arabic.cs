@@ -24,7 +24,7 @@ class Arabic
         MEDIAL
     }
 
-    private static char LAM_CHAR = (char)'ل' ;
+    private static char LAM_CHAR = 'ل' ;
     private static char[] LINK_MAP_RANGE = new char[] {'ء','ي'};     //the link map above is started from 'ء' to 'ي'
     /// <summary>
     /// Isolated presentation glyph of each letter, indexed by letter minus LINK_MAP_RANGE[0]. The
