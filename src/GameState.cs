@@ -41,7 +41,8 @@ public class GameState
     public delegate void HintStateChangedEvent(int state);
 
     /// <summary>
-    /// Loaded lazily by ID, because a state read without optimized data only carries the quote ID.
+    /// Looked up by ID while null, because a state read from a file carries only the quote ID and
+    /// the quotes may not be loaded yet.
     /// </summary>
     QuoteItem Quote
     {
