@@ -287,12 +287,12 @@ public class AchievementsManager
 		// The argument is the period length: 5, 60 and 24*60 = 1440. Achievements 28 and 29 both
 		// read the 60 period, with targets 10 and 20.
 		int quotesPerSession = WTQPlayer.Instance.GetMaxSolvedCountInPeriod(5);
-		int quotesPerDay60 = WTQPlayer.Instance.GetMaxSolvedCountInPeriod(60);
+		int quotesPerHour = WTQPlayer.Instance.GetMaxSolvedCountInPeriod(60);
 		int quotesPerDay = WTQPlayer.Instance.GetMaxSolvedCountInPeriod(24*60);
 
 		UpdateAchievement("WTQ.Achievement27", Mathf.Clamp01(quotesPerSession / 5.0f));
-		UpdateAchievement("WTQ.Achievement28", Mathf.Clamp01(quotesPerDay60 / 10.00f));
-		UpdateAchievement("WTQ.Achievement29", Mathf.Clamp01(quotesPerDay60 / 20.0f));
+		UpdateAchievement("WTQ.Achievement28", Mathf.Clamp01(quotesPerHour / 10.00f));
+		UpdateAchievement("WTQ.Achievement29", Mathf.Clamp01(quotesPerHour / 20.0f));
 		UpdateAchievement("WTQ.Achievement30", Mathf.Clamp01(quotesPerDay / 50.0f));
 	}
 
