@@ -165,10 +165,10 @@ public static class TuneStore
 
 		IDictionary versions = dict["versions"] as Dictionary<string, object>;
 		productVersions = new Dictionary<string, int>();
-		foreach (string kvp in versions.Keys)
+		foreach (string productID in versions.Keys)
 		{
-			int v = System.Convert.ToInt32(versions[kvp]);
-			productVersions.Add(kvp, v);
+			int v = System.Convert.ToInt32(versions[productID]);
+			productVersions.Add(productID, v);
 		}
 		_storeInitialized = true;
 	}
