@@ -24,7 +24,7 @@ class Arabic
         MEDIAL
     }
 
-    private static char LAM_CHAR = (char)'ل' ;
+    private static char LAM_CHAR = 'ل' ;
     private static char[] LINK_MAP_RANGE = new char[] {'ء','ي'};     //the link map above is started from 'ء' to 'ي'
     /// <summary>
     /// Isolated presentation glyph of each letter, indexed by letter minus LINK_MAP_RANGE[0]. The
@@ -211,7 +211,7 @@ class Arabic
 
 
            System.Text.StringBuilder s = a;
-            // Characters written so far by ligatures. Every later write goes to i - alefs_count,
+            // Characters merged away so far by ligatures. Every later write goes to i - alefs_count,
             // which shifts the rest of the text left.
             int alefs_count = 0;
             for (int i = 0; i < s.Length; i++)

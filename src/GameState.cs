@@ -41,7 +41,8 @@ public class GameState
     public delegate void HintStateChangedEvent(int state);
 
     /// <summary>
-    /// Loaded lazily by ID, because a state read without optimized data only carries the quote ID.
+    /// Looked up by ID while null, because a state read from a file carries only the quote ID and
+    /// the quotes may not be loaded yet.
     /// </summary>
     QuoteItem Quote
     {
@@ -82,30 +83,30 @@ public class GameState
         // quoteLang reads Quote, so m_quote must be set before this line.
         Alphabet alphabet = new Alphabet( quoteLang );
 
-        char[] list = alphabet.letters;
-        int[] arr = new int[ list.Length ];
-        for( int i = 0; i < arr.Length; ++i )
+        char[] letters = alphabet.letters;
+        int[] permutation = new int[ letters.Length ];
+        for( int i = 0; i < permutation.Length; ++i )
         {
-            arr[i] = i;
+            permutation[i] = i;
         }
 
         // 200 random pair swaps of the index table; i1 may equal i2, which leaves the table
         // unchanged, and some letters can end up mapped to themselves.
         for( int i = 0; i < 200; ++i )
         {
-            int i1 = rnd.Next( list.Length );
-            int i2 = rnd.Next( list.Length );
-            int c = arr[i1];
-            arr[i1] = arr[i2];
-            arr[i2] = c;
+            int i1 = rnd.Next( letters.Length );
+            int i2 = rnd.Next( letters.Length );
+            int c = permutation[i1];
+            permutation[i1] = permutation[i2];
+            permutation[i2] = c;
         }
 
-        for( int i = 0; i < list.Length; ++i )
+        for( int i = 0; i < letters.Length; ++i )
         {
-            // arr is a permutation, so each letter appears exactly once as a value and the mapping
+            // Each index occurs once in permutation, so each letter appears once as a value and the mapping
             // stays one-to-one.
-            substitutes[ list[i] ] = list[arr[i]];
-            glyphStates[ list[i] ] = Glyph.GlyphState.Default;
+            substitutes[ letters[i] ] = letters[permutation[i]];
+            glyphStates[ letters[i] ] = Glyph.GlyphState.Default;
         }
         _gameStateWasModified = true;
     }
@@ -141,7 +142,7 @@ public class GameState
                         // the alphabet length runs past the letters array.
                         char ch = letters[i];
                         substitutes[ch] = reader.ReadChar();
-                        glyphStates[ch] = (Glyph.GlyphState)(int)reader.ReadInt16();
+                        glyphStates[ch] = (Glyph.GlyphState)reader.ReadInt16();
                     }
                 }
                 else
@@ -157,7 +158,7 @@ public class GameState
                     for( int i = 0; i < countSubs; ++i )
                     {
                         char key = reader.ReadChar();
-                        glyphStates[key] = (Glyph.GlyphState)(int)reader.ReadInt16();
+                        glyphStates[key] = (Glyph.GlyphState)reader.ReadInt16();
                     }
                 }
 
@@ -252,7 +253,7 @@ public class GameState
                 {
                     writer.Write( substitutes[key] );
                     // Every substitute key needs a glyphStates entry or this lookup throws.
-                    writer.Write( (short)(int)glyphStates[key] );
+                    writer.Write( (short)glyphStates[key] );
                 }
             }
             else
@@ -268,7 +269,7 @@ public class GameState
                 foreach( char key in glyphStates.Keys )
                 {
                     writer.Write( key );
-                    writer.Write( (short)(int)glyphStates[key] );
+                    writer.Write( (short)glyphStates[key] );
                 }
             }
 
@@ -306,10 +307,10 @@ public class GameState
             glyphStates = new Dictionary<char, Glyph.GlyphState>();
             substitutes = new Dictionary<char, char>();
 
-            char[] cc = new Alphabet( quoteLang ).letters;
-            for( int i=0, l=cc.Length; i<l; ++i )
+            char[] letters = new Alphabet( quoteLang ).letters;
+            for( int i=0, l=letters.Length; i<l; ++i )
             {
-                char c = cc[i];
+                char c = letters[i];
                 substitutes[ c ] = c;
                 glyphStates[ c ] = Glyph.GlyphState.Solved;
             }
@@ -609,7 +610,7 @@ public class GameState
         {
             // Treats subs as a lowercase mapping for keys starting at 'A': subtracting 32 turns
             // ASCII lowercase into uppercase.
-            substitutes[(char)((char)65+i)] = (char)(subs[i]-32);
+            substitutes[(char)('A'+i)] = (char)(subs[i]-32);
         }
         _gameStateWasModified = true;
     }
@@ -802,7 +803,7 @@ public class GameState
         if( hintKind != 3 )
         {
             int powHints = Math.Min( 5, m_hints[hintKind-1] );
-            mult = Math.Pow( DataManager.priceMultiplier, (double)(powHints) );
+            mult = Math.Pow( DataManager.priceMultiplier, powHints );
         }
         return (int)(DataManager.hintBasePrice[hintKind-1]*mult);
     }
